@@ -43,10 +43,10 @@ namespace eDNA
 			try {
 				// The first call opens the enumeration and fills iKey, and each later call
 				// continues from that key until a non-zero status ends the list.
-				Int32 iStatus = Configuration.DnaGetServiceEntry("", "", ref iKey, ref sT, ref sD, ref sServiceType, ref sS);
+				Int32 iStatus = Configuration.DnaGetServiceEntry("", "", out iKey, out sT, out sD, out sServiceType, out sS);
 				while (iStatus == 0) {
 					iList.Add(new eDNAService(sT, sD, sServiceType, sS));
-					iStatus = Configuration.DnaGetNextServiceEntry(iKey, ref sT, ref sD, ref sServiceType, ref sS);
+					iStatus = Configuration.DnaGetNextServiceEntry(iKey, out sT, out sD, out sServiceType, out sS);
 				}
 			} catch (Exception) {
 			}

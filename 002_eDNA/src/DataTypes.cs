@@ -109,7 +109,8 @@ namespace eDNA
 		{
 			good,
 			bad,
-			questionable
+			questionable,
+			Null
 		}
 
 		// Point Data
@@ -142,11 +143,11 @@ namespace eDNA
 			string iServer = "", iService = "", iId = "", iAlternateName = "", iTag = "", iDescription = "", iEngUnits = "", iInstParms = "", iExtra = "";
 			// The third part is matched as the description field, and only the first match is
 			// used.
-			if (Configuration.EzFindPoints(P[0], P[1], "*", "*", "*", P[2], "*", "*", "*", ref handle) == 0)
+			if (Configuration.EzFindPoints(P[0], P[1], "*", "*", "*", P[2], "*", "*", "*", out handle) == 0)
 			{
 				if (Configuration.EzFindPointsSize(handle) != 0)
 				{
-					if (Configuration.EzFindPointsRec(handle, 0, ref iServer, ref iService, ref iId, ref iAlternateName, ref iTag, ref iDescription, ref iEngUnits, ref iInstParms, ref iExtra) == 0)
+					if (Configuration.EzFindPointsRec(handle, 0, out iServer, out iService, out iId, out iAlternateName, out iTag, out iDescription, out iEngUnits, out iInstParms, out iExtra) == 0)
 					{
 						// Populate
 						Return = new eDNAPoint();
@@ -158,7 +159,7 @@ namespace eDNA
 				}
 			} else {
 				string Msg = "";
-				Configuration.EzFindPointsGetLastError(ref Msg);
+				Configuration.EzFindPointsGetLastError(out Msg);
 				throw new eDNAException(Msg);
 			}
 			return Return;
@@ -177,9 +178,9 @@ namespace eDNA
 			eDNAPoint Return = null;
 			int handle = 0;
 			string iServer = "", iService = "", iId = "", iAlternateName = "", iTag = "", iDescription = "", iEngUnits = "", iInstParms = "", iExtra = "";
-			if (Configuration.EzFindPoints(P[0], P[1], "*", "*", P[2], "*", "*", "*", "*", ref handle) == 0) {
+			if (Configuration.EzFindPoints(P[0], P[1], "*", "*", P[2], "*", "*", "*", "*", out handle) == 0) {
 				if (Configuration.EzFindPointsSize(handle) != 0) {
-					if (Configuration.EzFindPointsRec(handle, 0, ref iServer, ref iService, ref iId, ref iAlternateName, ref iTag, ref iDescription, ref iEngUnits, ref iInstParms, ref iExtra) == 0) {
+					if (Configuration.EzFindPointsRec(handle, 0, out iServer, out iService, out iId, out iAlternateName, out iTag, out iDescription, out iEngUnits, out iInstParms, out iExtra) == 0) {
 						// Populate
 						Return = new eDNAPoint();
 						Return.ID = iId;
@@ -197,7 +198,7 @@ namespace eDNA
 					return Return;
 				}
 				string Msg = "";
-				Configuration.EzFindPointsGetLastError(ref Msg);
+				Configuration.EzFindPointsGetLastError(out Msg);
 				throw new eDNAException(Msg);
 			}
 
@@ -233,11 +234,11 @@ namespace eDNA
 			string sDesc = "", sUnits = "";
 			// This read also overwrites Value, LastUpdate and StatusString. GetUnits and
 			// GetDescription make the same call and have the same side effect.
-			int Result = RealTime.DNAGetRTAll(this.Name, ref this.Value, ref this.LastUpdate, ref this.StatusString, ref sDesc, ref sUnits);
+			int Result = RealTime.DNAGetRTAll(this.Name, out this.Value, out this.LastUpdate, out this.StatusString, out sDesc, out sUnits);
 			if (Result != 0)
 			{
 				string Msg = "";
-				RealTime.GetRealTimeError(Result, ref Msg);
+				RealTime.GetRealTimeError(Result, out Msg);
 				Console.WriteLine(Msg);
 				throw new eDNAException(Msg);
 			}
@@ -321,11 +322,11 @@ namespace eDNA
 		public string GetUnits()
 		{
 			string Desc = "", sUnits = "";
-			int Result = RealTime.DNAGetRTAll(this.Name, ref this.Value, ref this.LastUpdate, ref this.StatusString, ref Desc, ref sUnits);
+			int Result = RealTime.DNAGetRTAll(this.Name, out this.Value, out this.LastUpdate, out this.StatusString, out Desc, out sUnits);
 			if (Result != 0)
 			{
 				String sError = "";
-				RealTime.GetRealTimeError(Result, ref sError);
+				RealTime.GetRealTimeError(Result, out sError);
 				Console.WriteLine(sError);
 				throw new eDNAException(sError);
 			}
@@ -336,11 +337,11 @@ namespace eDNA
 		public string GetDescription()
 		{
 			string sDesc = "", sUnits = "";
-			int Result = RealTime.DNAGetRTAll(this.Name, ref this.Value, ref this.LastUpdate, ref this.StatusString, ref sDesc, ref sUnits);
+			int Result = RealTime.DNAGetRTAll(this.Name, out this.Value, out this.LastUpdate, out this.StatusString, out sDesc, out sUnits);
 			if (Result != 0)
 			{
 				String Msg = "";
-				RealTime.GetRealTimeError(Result, ref Msg);
+				RealTime.GetRealTimeError(Result, out Msg);
 				Console.WriteLine(Msg);
 				throw new eDNAException(Msg);
 			}
@@ -392,7 +393,7 @@ namespace eDNA
 
 				// Find Points
 				int Handle = 0;
-				if (Configuration.EzFindPoints(Service_Parts[0], Service_Parts[1], "*", "*", "*", "*", "*", "*", "*", ref Handle) == 0)
+				if (Configuration.EzFindPoints(Service_Parts[0], Service_Parts[1], "*", "*", "*", "*", "*", "*", "*", out Handle) == 0)
 				{
 					int iSize = Configuration.EzFindPointsSize(Handle);
 					for (int i = 0; i < iSize; i++)
@@ -400,7 +401,7 @@ namespace eDNA
 						if (iSize != 0)
 						{
 							string Server="", Service="", Id="", AlternateName="", Tag="", Desc="", Units="", Extra="", InstParms="";
-							if (Configuration.EzFindPointsRec(Handle, i, ref Server, ref Service, ref Id, ref AlternateName, ref Tag, ref Desc, ref Units, ref Extra, ref InstParms) == 0)
+							if (Configuration.EzFindPointsRec(Handle, i, out Server, out Service, out Id, out AlternateName, out Tag, out Desc, out Units, out Extra, out InstParms) == 0)
 							{
 								string pdesc = Server_Prefix + "." + Tag;
 								string pld = Server_Prefix + "." + Id;
@@ -526,7 +527,7 @@ namespace eDNA
 
 			System.Diagnostics.Stopwatch T = new System.Diagnostics.Stopwatch();
 			T.Start();
-			int Result = RealTime.DNAGetRTCvtList(this.PointIDs, ref Values, ref ValueStrings, ref Timestamps, ref States, ref Units);
+			int Result = RealTime.DNAGetRTCvtList(this.PointIDs, out Values, out ValueStrings, out Timestamps, out States, out Units);
 			T.Stop();
 			if (Result == 0)
 			{
@@ -546,7 +547,7 @@ namespace eDNA
 			else
 			{
 				String Msg = "";
-				RealTime.GetRealTimeError(Result, ref Msg);
+				RealTime.GetRealTimeError(Result, out Msg);
 				Console.WriteLine(Msg);
 				throw new eDNAException(Msg);
 			}

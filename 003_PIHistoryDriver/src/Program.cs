@@ -99,7 +99,7 @@ namespace PIHistoryDriver
                 {
                     // Only a CHaD service running in server mode counts. Other styles or client
                     // modes are skipped.
-                    if ((a.Style == eDNAService.ServiceStyle.SSChad) && (a.Mode == eDNAService.ServiceMode.SMServer))
+                    if ((a.Style == eDNAService.ServiceStyle.chad) && (a.Mode == eDNAService.ServiceMode.Active))
                     {
                         IsChadServer = true;
                         break;
@@ -209,7 +209,7 @@ namespace PIHistoryDriver
 
                 foreach (eDNAService s in allservices)
                 {
-                    if ((s.Style == eDNAService.ServiceStyle.SSLive) && (s.Mode == eDNAService.ServiceMode.SMServer))
+                    if ((s.Style == eDNAService.ServiceStyle.live) && (s.Mode == eDNAService.ServiceMode.Active))
                     {
                         IsLiveServer = true;
                         Log(0, "Found an eDNA Live Service on the Network");
@@ -390,10 +390,10 @@ namespace PIHistoryDriver
                 HistoryData history = new HistoryData();
                 // The four reads are separate ifs over one ReadMode value, so exactly one of them
                 // runs.
-                if (ReadMode == "interp") history = PL.FetchHistory(Q.Start, Q.End, Q.Grain, HistoryChannel.AggregationFunction.fcnInterpolative, true);
-                if (ReadMode == "min") history = PL.FetchHistory(Q.Start, Q.End, Q.Grain, HistoryChannel.AggregationFunction.fcnMinimum, true);
-                if (ReadMode == "max") history = PL.FetchHistory(Q.Start, Q.End, Q.Grain, HistoryChannel.AggregationFunction.fcnMaximum, true);
-                if (ReadMode == "avg") history = PL.FetchHistory(Q.Start, Q.End, Q.Grain, HistoryChannel.AggregationFunction.fcnAverage, true);
+                if (ReadMode == "interp") history = PL.FetchHistory(Q.Start, Q.End, Q.Grain, HistoryChannel.AggregationFunction.raw, true);
+                if (ReadMode == "min") history = PL.FetchHistory(Q.Start, Q.End, Q.Grain, HistoryChannel.AggregationFunction.min, true);
+                if (ReadMode == "max") history = PL.FetchHistory(Q.Start, Q.End, Q.Grain, HistoryChannel.AggregationFunction.max, true);
+                if (ReadMode == "avg") history = PL.FetchHistory(Q.Start, Q.End, Q.Grain, HistoryChannel.AggregationFunction.avg, true);
 
                 // At this point, we've grabbed all of the hitory for all of the points.  Now we need to iterate that
                 // history and pass it back into ARDI

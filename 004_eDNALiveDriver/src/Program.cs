@@ -74,7 +74,7 @@ namespace eDNALiveDriver
                 // direct names.
                 foreach (eDNAService service in eDNAServices.GetAllServices())
                 {
-                    if (service.Style == eDNAService.ServiceStyle.Archive && service.Mode == eDNAService.ServiceMode.Primary)
+                    if (service.Style == eDNAService.ServiceStyle.history && service.Mode == eDNAService.ServiceMode.Active)
                     {
                         foundChad = true;
                         break;
@@ -160,7 +160,7 @@ namespace eDNALiveDriver
                     Log(LogLevel.Information, "Trying for Live Data rather than CHaD Services...");
                     foreach (eDNAService service in eDNAServices.GetAllServices())
                     {
-                        if (service.Style == eDNAService.ServiceStyle.Live && service.Mode == eDNAService.ServiceMode.Primary)
+                        if (service.Style == eDNAService.ServiceStyle.live && service.Mode == eDNAService.ServiceMode.Active)
                         {
                             live = true;
                             Log(LogLevel.Information, "Found an eDNA Live Service on the Network");

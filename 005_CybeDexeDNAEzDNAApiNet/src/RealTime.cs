@@ -673,7 +673,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 Value = new UberValueObject(dataType, valueObjectBuf);
                 // For a multi-state value, the state number is also read directly from the first
                 // two bytes of the buffer.
-                if (dataType == (byte)UberValueObject.UBER_OBJECT_TYPE_ENUM.UBER_MULTI_STATE)
+                if (dataType == (byte)UberDataTypeEnum.UDR_DATA_TYPE_MULTI_STATE)
                 {
                     // BitConverter uses the machine's byte order to read these two bytes.
                     Value.multiStateObject.usValue = BitConverter.ToUInt16(valueObjectBuf, 0);
@@ -807,7 +807,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
                         Values[i] = new UberValueObject(dataTypes[i], buf);
                         // For a multi-state value, the state number also comes from the first two
                         // bytes, in the machine's byte order.
-                        if (dataTypes[i] == (byte)UberValueObject.UBER_OBJECT_TYPE_ENUM.UBER_MULTI_STATE)
+                        if (dataTypes[i] == (byte)UberDataTypeEnum.UDR_DATA_TYPE_MULTI_STATE)
                         {
                             Values[i].multiStateObject.usValue = BitConverter.ToUInt16(buf, 0);
                         }
