@@ -181,6 +181,7 @@ namespace ARDIDriverFramework
             // Wait for the Maximum sample time x 1.2 and then clear off the cores.
             Thread.Sleep((int)(1.2f * MaxDelay) * 1000);
             Cores.Clear();
+            LookupTables.Clear();
             GetDriverInfo();
         }
 

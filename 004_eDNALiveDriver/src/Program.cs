@@ -36,6 +36,8 @@ namespace eDNALiveDriver
         {
             private eDNAPointList List = new eDNAPointList();
             private Dictionary<string, List<string>> PathMapping = new Dictionary<string, List<string>>();
+            // Channel name (service + trimmed key) to the key it has in Addresses, which NewData takes.
+            private Dictionary<string, string> ChannelKeys = new Dictionary<string, string>();
 
             public override bool Connect()
             {
@@ -59,6 +61,7 @@ namespace eDNALiveDriver
                     // is matched against CHaD "Path.Attribute" values and later passed directly as
                     // a point name, so both must use this form.
                     points.Add(ServiceName + kvp.Key.Trim());
+                    ChannelKeys[ServiceName + kvp.Key.Trim()] = kvp.Key;
                 }
                 int count = points.Count;
                 int mapped = 0;
@@ -248,14 +251,14 @@ namespace eDNALiveDriver
                             // is skipped, and the remaining points are still forwarded.
                             foreach (string path in PathMapping[point.Name])
                             {
-                                NewData(path, point.ValueString);
+                                NewData(ChannelKeys[path], point.ValueString);
                             }
                         }
                         else
                         {
                             foreach (string path in PathMapping[point.Name])
                             {
-                                NewData(path, point.Value.ToString());
+                                NewData(ChannelKeys[path], point.Value.ToString());
                             }
                         }
                     }
