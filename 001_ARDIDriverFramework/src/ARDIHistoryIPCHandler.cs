@@ -105,9 +105,10 @@ namespace ARDIDriverFramework
 							ARDIHistoryDriverCore coreByID = Driver.GetCoreByID (index);
 							if (coreByID != null) {
 								try {
-									// A successful query writes its own response, so it returns
-									// without SendOK or the base handler.
+									// A successful query writes its own response and closes it,
+									// so it returns without SendOK or the base handler.
 									this.SendQueryToCore (S, coreByID, Resp);
+									Resp.Close ();
 									return;
 								} catch (Exception ex) {
 									coreByID.Log (0, "Unable to send query to driver core - " + ex.Message + " - " + ex.StackTrace);
