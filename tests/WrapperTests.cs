@@ -1,0 +1,93 @@
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using eDNA;
+using Xunit;
+
+namespace DriverTests
+{
+	/// <summary>
+	/// The eDNA wrapper's (002) own calls, in this process, against the eDNA library stand-in that
+	/// the build puts beside the tests.
+	/// </summary>
+	public class WrapperTests
+	{
+		// The native library reads its data file's name from the process environment, which
+		// Environment.SetEnvironmentVariable does not change on Linux.
+		[DllImport("libc")]
+		private static extern int setenv(string name, string value, int overwrite);
+
+		static WrapperTests()
+		{
+			string data = Path.Combine(Path.GetTempPath(), "edna-wrapper-tests.txt");
+			File.WriteAllText(data, Stack.Plant);
+			setenv("EZDNAAPI_DATA", data, 1);
+		}
+
+		[Fact]
+		public void ChadAuthenticateAcceptsAListedUserAndRefusesAWrongPassword()
+		{
+			Chad chad = eDNAServices.GetDefaultChad();
+			Assert.True(chad.IsConnected);
+			Assert.True(chad.Authenticate("operator", "secret"));
+			Assert.False(chad.Authenticate("operator", "guess"));
+		}
+
+		[Fact]
+		public void ChadFindsInstancesByNamePathAndParentAndListsPoints()
+		{
+			Chad chad = eDNAServices.GetDefaultChad();
+			ChadInstance pump = Assert.Single(chad.FindInstanceByName("Pump2"));
+			Assert.Equal(2, pump.ID);
+			Assert.Equal("Plant!Pump2", pump.Path);
+			Assert.Equal("Plant", pump.Parent.Name);
+			Assert.Equal(1, pump.Parent.ID);
+			Assert.Equal("Pump", pump.Class.Name);
+			Assert.Equal(2, chad.FindInstanceByName().Count);
+
+			Assert.Equal("Pump2", Assert.Single(chad.FindInstanceByPath("!Plant!Pump2!")).Name);
+			Assert.Equal("Pump2", Assert.Single(chad.FindInstanceChildren(1)).Name);
+			Assert.Equal("Pump2", Assert.Single(chad.FindInstanceChildren("Plant")).Name);
+			ChadInstance plant = Assert.Single(chad.FindInstanceByName("Plant"));
+			Assert.Equal("Pump2", Assert.Single(plant.Children).Name);
+			Assert.Empty(pump.Children);
+
+			ChadPoint point = Assert.Single(chad.GetAllPoints());
+			Assert.Equal("SITE.LIVE.PUMP2.FLOW", point.EDNAPoint);
+			Assert.Equal("Flow", point.Attribute);
+			Assert.Equal("Plant!Pump2", point.Path);
+		}
+
+		[Fact]
+		public void FindPointByNameAndByDescription()
+		{
+			eDNAPoint byName = eDNAPoint.FindPointByName("SITE.LIVE.PUMP1.FLOW");
+			Assert.Equal("AA001", byName.ID);
+			Assert.Equal("SITE.LIVE.PUMP1.FLOW", byName.Name);
+
+			eDNAPoint byDescription = eDNAPoint.FindPointByDescription("SITE.LIVE.Pump 1 flow");
+			Assert.Equal("AA001", byDescription.ID);
+			Assert.Equal("SITE.LIVE.PUMP1.FLOW", byDescription.Name);
+			// The name search falls back to the description, whose match counts only under the same name.
+			Assert.Null(eDNAPoint.FindPointByName("SITE.LIVE.Pump 1 flow"));
+			Assert.Null(eDNAPoint.FindPointByName("SITE.LIVE"));
+			Assert.Throws<eDNAException>(() => eDNAPoint.FindPointByName("SITE.NOSUCH.PUMP1.FLOW"));
+		}
+
+		[Fact]
+		public void PointValueUnitsAndDescription()
+		{
+			eDNAPoint point = new eDNAPoint();
+			point.Name = "SITE.LIVE.PUMP1.FLOW";
+			point.UpdateValue();
+			Assert.Equal(42.5, point.Value);
+			Assert.Equal("OK", point.StatusString);
+			Assert.Equal("m3/h", point.GetUnits());
+			Assert.Equal("Pump 1 flow", point.GetDescription());
+
+			eDNAPoint unknown = new eDNAPoint();
+			unknown.Name = "SITE.LIVE.NOSUCH";
+			Assert.Throws<eDNAException>(() => unknown.UpdateValue());
+		}
+	}
+}
