@@ -62,7 +62,10 @@ namespace DriverTests
 				"\" transform=\"" + SecurityElement.Escape(transform) + "\" />";
 		}
 
-		/// <summary>Writes one source of a driver: its driverdata file and its sourcedata file.</summary>
+		/// <summary>
+		/// Writes one source of a driver: its driverdata file and its sourcedata file. Lookup tables are
+		/// announced when Lookups was called first.
+		/// </summary>
 		public void Source(int driverPort, int subport, int id, int mode, string address, int rate, params string[] points)
 		{
 			File.WriteAllText(Path.Combine(Folder, "driverdata-" + driverPort + ".xml"),
