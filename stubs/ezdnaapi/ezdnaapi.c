@@ -34,6 +34,8 @@ typedef unsigned short u16;
 enum { MORE_RECORDS = 0, END_OF_HISTORY = 10, NOT_HISTORY_POINT = 11, HIST_INVALID_REQ_DATA = 13 };
 /* Client return codes, as in the binding's DNAClientReturnStatus. */
 enum { DNACLIENT_NONAME = -5, DNACLIENT_FAILED = -10, DNACLIENT_NDIR = -11 };
+/* CHaD instance query kinds, as in the binding's CHaD.InstanceParameterType. */
+enum { IPT_FIELDS, IPT_PATH, IPT_WHERE_PARENT };
 
 typedef struct { char name[64], desc[128], type[32], status[32]; } Service;
 typedef struct { char site[64], service[64], shortid[64], longid[128], extid[160], desc[128], units[32], status[32]; double value; } Point;
@@ -204,6 +206,23 @@ static Result *get_result(unsigned id)
     return (id != 0 && r->id == id) ? r : NULL;
 }
 
+static int result_size(unsigned id)
+{
+    Result *r = get_result(id);
+    return r ? r->count : 0;
+}
+
+/* Record rec of a result set, or NULL with the error set. */
+static void *get_record(unsigned id, int rec, size_t size)
+{
+    Result *r = get_result(id);
+    if (!r || rec < 0 || rec >= r->count) {
+        set_error("No record %d for key %u", rec, id);
+        return NULL;
+    }
+    return (char *)r->items + size * (size_t)rec;
+}
+
 static void free_result(Result *r)
 {
     free(r->items);
@@ -305,7 +324,7 @@ API int EzFindPoints(const char *site, const char *service, const char *shortid,
 API int EzFindPointsSize(int key)
 {
     int n;
-    LOCKED({ Result *r = get_result((unsigned)key); n = r ? r->count : 0; });
+    LOCKED(n = result_size((unsigned)key));
     return n;
 }
 
@@ -314,12 +333,10 @@ API int EzFindPointsRec(int key, int rec, char *site, int ls, char *service, int
 {
     int rc = 0;
     LOCKED({
-        Result *r = get_result((unsigned)key);
-        if (!r || rec < 0 || rec >= r->count) {
-            set_error("No record %d for key %d", rec, key);
+        Point *p = get_record((unsigned)key, rec, sizeof(Point));
+        if (!p)
             rc = DNACLIENT_FAILED;
-        } else {
-            Point *p = &((Point *)r->items)[rec];
+        else {
             copy(site, ls, p->site); copy(service, lsv, p->service); copy(shortid, lsh, p->shortid);
             copy(longid, llo, p->longid); copy(extid, lex, p->extid); copy(desc, lde, p->desc);
             copy(extdesc, led, ""); copy(type, lty, ""); copy(units, lun, p->units);
@@ -568,7 +585,7 @@ API int EzChadGetInstance(int type, const char *server, const char *parent, int 
                 int ok = (parentid < 0 || in->parent == parentid) && (!parent || !*parent || strcasecmp(parent, in->parentname) == 0)
                     && (classid < 0 || in->classid == classid) && (!cls || !*cls || strcasecmp(cls, in->cls) == 0)
                     && (id < 0 || in->id == id) && matches(server, chad_service()->name);
-                if (type == 1) ok = ok && parent_path_is(in->path, path ? path : "");
+                if (type == IPT_PATH) ok = ok && parent_path_is(in->path, path ? path : "");
                 else ok = ok && sql_like(name ? name : "", in->name);
                 if (ok) found[n++] = *in;
             }
@@ -581,7 +598,7 @@ API int EzChadGetInstance(int type, const char *server, const char *parent, int 
 API int EzChadGetInstanceSize(int handle)
 {
     int n;
-    LOCKED({ Result *r = get_result((unsigned)handle); n = r ? r->count : 0; });
+    LOCKED(n = result_size((unsigned)handle));
     return n;
 }
 
@@ -590,12 +607,10 @@ API int EzChadGetInstanceRec(int handle, int rec, char *server, int lsv, char *p
 {
     int rc = 0;
     LOCKED({
-        Result *r = get_result((unsigned)handle);
-        if (!r || rec < 0 || rec >= r->count) {
-            set_error("No CHaD instance record %d", rec);
+        Instance *in = get_record((unsigned)handle, rec, sizeof(Instance));
+        if (!in)
             rc = DNACLIENT_FAILED;
-        } else {
-            Instance *in = &((Instance *)r->items)[rec];
+        else {
             Service *s = chad_service();
             copy(server, lsv, s ? s->name : ""); copy(parent, lpa, in->parentname); *parentid = in->parent;
             copy(cls, lcl, in->cls); *classid = in->classid; copy(path, lpt, in->path); copy(name, lna, in->name); *id = in->id;
@@ -639,12 +654,10 @@ API int EzChadGetPointRec(int handle, int rec, char *server, int lsv, char *link
 {
     int rc = 0;
     LOCKED({
-        Result *r = get_result((unsigned)handle);
-        if (!r || rec < 0 || rec >= r->count) {
-            set_error("No CHaD point record %d", rec);
+        ChadPoint *cp = get_record((unsigned)handle, rec, sizeof(ChadPoint));
+        if (!cp)
             rc = DNACLIENT_FAILED;
-        } else {
-            ChadPoint *cp = &((ChadPoint *)r->items)[rec];
+        else {
             Service *s = chad_service();
             copy(server, lsv, s ? s->name : ""); copy(linked, lli, cp->linked); copy(attribute, lat, cp->member);
             *link = 1; copy(pointlink, lpl, cp->linked); *memberattribute = 0; copy(member, lme, cp->member);
