@@ -66,12 +66,18 @@ namespace DriverTests
 				Assert.Equal("OK", Stack.Send(port, "resume|1").Trim());
 				s.Host.WaitFor(l => l.StartsWith("sourcepush:"), s.Host.Lines.Count);
 
-				Assert.Equal("OK", Stack.Send(port, "uprate|1|2").Trim());
-				driver.WaitFor(l => l == "Sample Rate Updated: 2");
-
+				// A reload while the worker still sleeps through a longer, earlier period waits for it.
+				Assert.Equal("OK", Stack.Send(port, "uprate|1|4").Trim());
+				driver.WaitFor(l => l == "Sample Rate Updated: 4");
+				Thread.Sleep(1500);
+				Assert.Equal("OK", Stack.Send(port, "uprate|1|1").Trim());
 				int mark = driver.Lines.Count;
+				int hostMark = s.Host.Lines.Count;
 				Assert.Equal("OK", Stack.Send(port, "reload|1").Trim());
 				driver.WaitFor(l => l.StartsWith("Requesting Core Info"), mark);
+				s.Host.WaitFor(l => l == "consolidator: HB_STAT_1=0", hostMark);
+				s.Host.WaitFor(l => l == "consolidator: Level=63.200", hostMark);
+				Assert.DoesNotContain(driver.Lines, l => l.Contains("An exception occured while reloading"));
 
 				Assert.Equal("OK", Stack.Send(port, "pause|abc").Trim());
 				driver.WaitFor(l => l.StartsWith("Unable to parse source ID"));

@@ -281,15 +281,15 @@ namespace ARDIDriverFramework
 		}
 
 		/// <summary>
-		/// Waits 1.2 sample periods so the worker can see Shutdown and send its stop heartbeat
-		/// before being aborted.
+		/// Waits 1.2 sample periods so the worker can see Shutdown and send its stop heartbeat,
+		/// then waits for it to end if it is still sleeping through a longer, earlier period.
 		/// </summary>
 		public override void Reload()
 		{
 			Shutdown = true;
 			Thread.Sleep (SampleRate * 1200);
 			if (WorkerThread.IsAlive)
-				this.WorkerThread.Abort ();
+				this.WorkerThread.Join ();
 			Shutdown = false;
 			Connected = false;
 			base.Reload ();

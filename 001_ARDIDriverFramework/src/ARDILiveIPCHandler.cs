@@ -79,7 +79,7 @@ namespace ARDIDriverFramework
 						ARDILiveDriverCore coreByID4 = Driver.GetCoreByID (num);
 						if (coreByID4 != null) {
 							try {
-								// Reload blocks this handler for about 1.2 sample periods while
+								// Reload blocks this handler for at least 1.2 sample periods while
 								// the worker stops.
 								coreByID4.Reload ();
 							} catch (Exception ex5) {
