@@ -25,6 +25,7 @@ namespace DriverTests
 			Assert.Equal("2", t.Apply("0.1"));
 			Assert.Equal("-1", Tx("SIGNFIX|1").Apply("65535"));
 			Assert.Equal("300", Tx("SIGNFIX|1").Apply("300"));
+			Assert.Equal("-0.1", Tx("SIGNFIX|10").Apply("6553.5"));
 			Transformation b = Tx("BPOINT|10^BINARY|Closed|Open");
 			Assert.Equal("Open", b.Apply("12"));
 			Assert.Equal("Closed", b.Apply("3"));

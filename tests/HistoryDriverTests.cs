@@ -6,7 +6,7 @@ using Xunit;
 namespace DriverTests
 {
 	/// <summary>
-	/// One built PIHistoryDriver, started with -e10 -t3, against the stand-ins. Points Flow (scaled
+	/// One built PIHistoryDriver, started with -e12 -t3, against the stand-ins. Points Flow (scaled
 	/// x10) and Level have a sample every 5 minutes from 2026-12-01 00:00: Flow 40, 41, ... and Level
 	/// 60, 62, ...; H0 to H9 have 100 * n + k.
 	/// </summary>
@@ -26,7 +26,7 @@ namespace DriverTests
 				data.Append("point|SITE|LIVE|AH" + n + "|History " + n + "|H" + n + "|History point " + n + "||0|OK\n");
 				points[n + 2] = Stack.Point("H" + n, "SITE.LIVE.H" + n);
 			}
-			// The 13th address is left out by -e10, which keeps the first 12.
+			// The 13th address is left out by -e12, which keeps the first 12.
 			points[12] = Stack.Point("Dropped", "SITE.LIVE.PUMP2.FLOW");
 			for (int k = 0; k <= 12; k++) {
 				int t = Stack.T0 + k * 300;
@@ -39,7 +39,7 @@ namespace DriverTests
 			S = new Stack(data.ToString());
 			S.Source(Port, Stack.FreePort(), 2, 1, "SITE.LIVE.", 60, points);
 			S.StartHost();
-			Driver = S.StartDriver("003_PIHistoryDriver", "PIHistoryDriver", Port, "-e10 -t3");
+			Driver = S.StartDriver("003_PIHistoryDriver", "PIHistoryDriver", Port, "-e12 -t3");
 			Driver.WaitFor(l => l == "Connected. Waiting for Query");
 		}
 
@@ -73,6 +73,8 @@ namespace DriverTests
 				"1,2026-12-01 00:00:00,60", "1,2026-12-01 00:10:00,64", "1,2026-12-01 00:20:00,68",
 				"1,2026-12-01 00:30:00,72", "1,2026-12-01 00:40:00,76", "1,2026-12-01 00:50:00,80",
 			}, H.Query("Flow_Level", "raw", "600"));
+			// Points joined with '|' in one entry are each queried, in that order.
+			Assert.Equal(H.Query("Flow_Level", "raw", "1800"), H.Query("Flow|Level", "raw", "1800"));
 		}
 
 		[Fact]
@@ -120,6 +122,19 @@ namespace DriverTests
 			Assert.Equal(new[] { "0,2026-12-01 00:00:00,60", "0,2026-12-01 00:30:00,72" }, H.Query("Level", "raw", "1800"));
 			Assert.Equal("ERROR", Stack.Send(H.Port, "frobnicate").Trim());
 			Assert.Equal(new[] { "ERROR" }, H.Query("Level", "raw", "1800", "", 99));
+		}
+
+		[Fact]
+		public void SpindownEndsTheDriver()
+		{
+			using (Stack s = new Stack(Stack.Plant)) {
+				int port = Stack.FreePort();
+				s.Source(port, Stack.FreePort(), 2, 1, "SITE.LIVE.", 60, Stack.Point("Level", "SITE.LIVE.TANK1.LEVEL"));
+				s.StartHost();
+				Proc driver = s.StartDriver("003_PIHistoryDriver", "PIHistoryDriver", port);
+				Assert.Equal("OK", Stack.Send(port, "spindown").Trim());
+				Assert.True(driver.Exits(10));
+			}
 		}
 	}
 }

@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -27,7 +29,7 @@ namespace DriverTests
 				s.Host.WaitFor(l => l == "consolidator: Level=63.200");
 				s.Host.WaitFor(l => l == "consolidator: HB_STAT_1=1");
 				s.Host.WaitFor(l => l.StartsWith("consolidator: HB_LSTUPD_1="));
-				s.Host.WaitFor(l => l.StartsWith("sourcepush: asset=1&port=" + port + "&Flow=425&State:5:text=Running&Level=63.200&HB_LSTUPD_1=") && l.EndsWith("&HB_STAT_1=1"));
+				s.Host.WaitFor(l => l.StartsWith("sourcepush: asset=1&port=" + port + "&Flow=425&State%3A5%3Atext=Running&Level=63.200&HB_LSTUPD_1=") && l.EndsWith("&HB_STAT_1=1"));
 
 				// Two more cycles with nothing changed resend nothing but the heartbeat.
 				int mark = s.Host.Lines.Count;
@@ -79,6 +81,14 @@ namespace DriverTests
 				s.Host.WaitFor(l => l == "consolidator: Level=63.200", hostMark);
 				Assert.DoesNotContain(driver.Lines, l => l.Contains("An exception occured while reloading"));
 
+				// A client that resets its connection before the reply ends only its own connection.
+				mark = driver.Lines.Count;
+				using (TcpClient gone = new TcpClient("localhost", port)) {
+					gone.GetStream().Write(Encoding.ASCII.GetBytes("reload|1\n"));
+					gone.LingerState = new LingerOption(true, 0);
+				}
+				driver.WaitFor(l => l.StartsWith("Requesting Core Info"), mark);
+
 				Assert.Equal("OK", Stack.Send(port, "pause|abc").Trim());
 				driver.WaitFor(l => l.StartsWith("Unable to parse source ID"));
 				Assert.Equal("ERROR", Stack.Send(port, "frobnicate|1").Trim());
@@ -88,6 +98,12 @@ namespace DriverTests
 				Assert.Equal("OK", Stack.Send(port, "restart").Trim());
 				s.Host.WaitFor(l => l == "consolidator: HB_STAT_1=0");
 				driver.WaitFor(l => l == "Loaded New Source/Core 1", mark);
+
+				// Spindown stops the source, which sends its stop heartbeat, and ends the driver.
+				hostMark = s.Host.Lines.Count;
+				Assert.Equal("OK", Stack.Send(port, "spindown").Trim());
+				s.Host.WaitFor(l => l == "consolidator: HB_STAT_1=0", hostMark);
+				Assert.True(driver.Exits(10));
 			}
 		}
 

@@ -146,6 +146,8 @@ namespace DriverTests
 			P.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (Output) Output.Add(e.Data); };
 			P.BeginOutputReadLine();
 			P.BeginErrorReadLine();
+			// A program that waits for Enter after its work reads the end of input instead.
+			P.StandardInput.Close();
 		}
 
 		public List<string> Lines {
@@ -164,6 +166,11 @@ namespace DriverTests
 			}
 			Assert.Fail("Expected line not seen; output was:\n" + string.Join("\n", Lines));
 			return null;
+		}
+
+		public bool Exits(int Seconds)
+		{
+			return P.WaitForExit(Seconds * 1000);
 		}
 
 		public void Dispose()

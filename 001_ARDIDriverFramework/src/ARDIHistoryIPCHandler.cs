@@ -45,9 +45,11 @@ namespace ARDIDriverFramework
 					Driver.Log (0, "Unable to parse source ID - " + ex4.Message);
 				}
 				break;
-			// Spindown and restart both restart the whole driver and reply OK before returning,
-			// skipping the shared SendOK at the end.
+			// Spindown stops the driver; restart restarts the whole driver and replies OK before
+			// returning, skipping the shared SendOK at the end.
 			case "spindown":
+				Driver.Shutdown = true;
+				break;
 			case "restart":
 				base.Driver.Restart ();
 				this.SendOK (Resp);
@@ -96,10 +98,10 @@ namespace ARDIDriverFramework
 				// first '&'.
 				if (S.Length > 14 && S.Substring (0, 14) == "GET /query?id=") {
 					int num = S.IndexOf ("&");
-					// If there is no '&', IndexOf returns -1 and Substring throws outside the try,
-					// so queries must carry at least one parameter.
-					string text2 = S.Substring (14, num - 14);
 					try {
+						// If there is no '&', IndexOf returns -1 and Substring throws, so a query
+						// without further parameters is answered as a failed one.
+						string text2 = S.Substring (14, num - 14);
 						index = int.Parse (text2);
 						if (index > 0) {
 							ARDIHistoryDriverCore coreByID = Driver.GetCoreByID (index);

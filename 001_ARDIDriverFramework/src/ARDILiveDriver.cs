@@ -153,6 +153,9 @@ namespace ARDIDriverFramework
 		/// </summary>
 		private void UpdateValues()
 		{
+			// A client left open by a write that failed in the last cycle is released first.
+			if (this.Consolidator != null)
+				this.Consolidator.Close ();
 			try {
 				this.Consolidator = new TcpClient (this.ConsolidatorHost, Driver.SubPort);
 			} catch (Exception ex) {
@@ -174,7 +177,7 @@ namespace ARDIDriverFramework
 					foreach (LivePointInfo livePointInfo in this.Addresses[key]) {
 						if (livePointInfo.Changed) {
 							textWriter.Write (livePointInfo.Name + "=" + livePointInfo.NewValue + "\r\n");
-							stringBuilder.Append ("&" + livePointInfo.Name + "=" + livePointInfo.NewValue);
+							stringBuilder.Append ("&" + WebUtility.UrlEncode (livePointInfo.Name) + "=" + WebUtility.UrlEncode (livePointInfo.NewValue));
 							livePointInfo.Changed = false;
 							livePointInfo.LastValue = livePointInfo.NewValue;
 						}
@@ -182,7 +185,7 @@ namespace ARDIDriverFramework
 				}
 				foreach (string key2 in this.ExtraData.Keys) {
 					textWriter.Write (key2 + "=" + this.ExtraData [key2] + "\r\n");
-					stringBuilder.Append ("&" + key2 + "=" + this.ExtraData [key2]);
+					stringBuilder.Append ("&" + WebUtility.UrlEncode (key2) + "=" + WebUtility.UrlEncode (this.ExtraData [key2]));
 				}
 				textWriter.Flush ();
 				textWriter.Close ();
@@ -193,8 +196,7 @@ namespace ARDIDriverFramework
 				this.Consolidator = null;
 			}
 			HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create ("http://" + Driver.Host + "/api/sourcepush");
-			// Values are not URL-encoded, so names or values containing '&' or '=' corrupt the
-			// posted form.
+			// Names and values are URL-encoded above, so the body is plain ASCII.
 			byte[] bytes = System.Text.Encoding.ASCII.GetBytes (stringBuilder.ToString ());
 			httpWebRequest.Method = "POST";
 			httpWebRequest.ContentType = "application/x-www-form-urlencoded";
@@ -203,7 +205,8 @@ namespace ARDIDriverFramework
 				using (Stream requestStream = httpWebRequest.GetRequestStream()) {
 					requestStream.Write (bytes, 0, bytes.Length);
 				}
-				new StreamReader (((HttpWebResponse)httpWebRequest.GetResponse ()).GetResponseStream ()).ReadToEnd ();
+				using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse ())
+					new StreamReader (httpWebResponse.GetResponseStream ()).ReadToEnd ();
 			} catch (Exception ex2) {
 				this.Log (0, "ERROR: Couldn't Update ARDI Host - " + ex2.Message);
 			}

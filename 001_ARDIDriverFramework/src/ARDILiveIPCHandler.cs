@@ -45,8 +45,14 @@ namespace ARDIDriverFramework
 					Driver.Log (0, "Unable to parse source ID - " + ex2.Message);
 				}
 				break;
-			// Restart replies OK and returns directly so SendOK is not sent twice.
+			// Spindown stops every core and then the driver; each worker sends its stop heartbeat
+			// as it ends.
 			case "spindown":
+				foreach (ARDICore core in Driver.Cores)
+					core.Shutdown = true;
+				Driver.Shutdown = true;
+				break;
+			// Restart replies OK and returns directly so SendOK is not sent twice.
 			case "restart":
 				base.Driver.Restart ();
 				this.SendOK (Resp);

@@ -160,9 +160,12 @@ namespace ARDIDriverFramework
             // DebugLevel. Level 0 always logs.
             if ((LogLevel & DebugLevel) != 0 || LogLevel == 0)
             {
-                // Output always goes to the console. LogWriter, set up in InitLogging, is not
-                // written here.
-                Console.WriteLine(Message);
+                // Output goes to LogWriter, set up in InitLogging: the log file, or the console.
+                lock (LogWriter)
+                {
+                    LogWriter.WriteLine(Message);
+                    LogWriter.Flush();
+                }
             }
         }
 
@@ -261,7 +264,7 @@ namespace ARDIDriverFramework
                         // or the driver shuts down, so sources are brought up one after another.
                         Core.Initialise();
                     } catch (Exception E) {
-
+                        Log(0, "Unable to initialise source " + Core.AssetID + " - " + E.Message);
                     }
                 }
 
@@ -333,10 +336,13 @@ namespace ARDIDriverFramework
                         catch (Exception E)
                         {
                             RecurringFailures++;
-                            // After four accept failures in a row, the listener is abandoned and
-                            // the outer loop builds a new one.
+                            // After four accept failures in a row, the listener is stopped and
+                            // the outer loop builds a new one on the freed port.
                             if (RecurringFailures > 3)
-                                break;             
+                            {
+                                IPCSocket.Stop();
+                                break;
+                            }
                         }
 
                         // If we have a new connection then process the commands on it.
@@ -366,9 +372,18 @@ namespace ARDIDriverFramework
                                     break;
 
                                 // Commands run on the listener thread, so a slow command holds up
-                                // every other client.
-                                IPC.Command(C, S);
+                                // every other client. A client gone before its reply, or a failing
+                                // handler, ends only this connection.
+                                try
+                                {
+                                    IPC.Command(C, S);
+                                }
+                                catch
+                                {
+                                    break;
+                                }
                             }
+                            Client.Close();
                         }
                     }
                 }
@@ -499,12 +514,14 @@ namespace ARDIDriverFramework
                 // The file path uses the asset, the profile and the driver type, so live and
                 // historical cores for the same asset log separately.
                 string LogFile = "c:\\windows\\temp\\ardi-source-" + this.AssetID + "-" + Profile.ToString() + "-" + GetDriverTypeName();
+                // Opened shared, since a core recreated by a restart opens the file while the old
+                // core's writer still holds it.
                 if (!File.Exists(LogFile))
                 {
-                    LogWriter = File.CreateText(LogFile);
+                    LogWriter = new StreamWriter(File.Open(LogFile, FileMode.Create, FileAccess.Write, FileShare.ReadWrite));
                 }
                 else
-                    LogWriter = File.AppendText(LogFile);
+                    LogWriter = new StreamWriter(File.Open(LogFile, FileMode.Append, FileAccess.Write, FileShare.ReadWrite));
             }
             else
                 LogWriter = Console.Out;
@@ -515,7 +532,11 @@ namespace ARDIDriverFramework
         {
             if ((LogLevel & Driver.DebugLevel) != 0 || LogLevel == 0)
             {
-                Console.WriteLine(Message);
+                lock (LogWriter)
+                {
+                    LogWriter.WriteLine(Message);
+                    LogWriter.Flush();
+                }
             }
         }
 
@@ -548,6 +569,8 @@ namespace ARDIDriverFramework
 
                     // Load and parse (validate XML)
                     String XML = Rd.ReadToEnd();
+                    // LoadCoreInfo appends, so the points of a failed earlier attempt are cleared.
+                    Addresses.Clear();
                     LoadCoreInfo(XML);
                     // Start runs only after the configuration is loaded. For historical cores it
                     // calls Connect, and any exception it raises causes the configuration to be
@@ -645,10 +668,10 @@ namespace ARDIDriverFramework
                                 foreach (String K in Addresses.Keys)
                                     Keys.Add(K);
                                 
-                                // "-eN" keeps the first N+2 addresses in dictionary order. The log
+                                // "-eN" keeps the first N addresses in dictionary order. The log
                                 // line names Keys[N-1], and the catch absorbs the index error when
                                 // N exceeds the count.
-                                for (int i = Count + 2; i < Keys.Count; i++)
+                                for (int i = Count; i < Keys.Count; i++)
                                     Addresses.Remove(Keys[i]);
 
                                 Log(0, "Reducing Keys - you now end on " + Keys[Count - 1] + ".");
@@ -696,8 +719,8 @@ namespace ARDIDriverFramework
         // An explicit reload message
         public virtual void Reload()
         {
-            // Addresses must be cleared before reloading, because LoadCoreInfo only appends to
-            // existing lists and would otherwise duplicate every point.
+            // LoadCoreInfo only appends to existing lists, so Addresses are cleared here, as
+            // LoadConfig also does before each load.
             Disconnect();
             Addresses.Clear();
             LoadConfig();
@@ -915,7 +938,7 @@ namespace ARDIDriverFramework
                             try
                             {
                                 // A point with no samples has no channel. The indexer then throws,
-                                // and the empty catch drops that point from the output, so a
+                                // and the catch logs and drops that point from the output, so a
                                 // client gets fewer rows than points rather than a zero.
                                 Channel C = this[QP.ID];
                                 if (QP.Tx != null && QP.Tx.Expression != "")
@@ -926,17 +949,15 @@ namespace ARDIDriverFramework
                                     // Perform the transformation for each value before taking average.
                                     foreach (Channel.Sample S in C.Samples)
                                     {
-                                        // Values that fail to parse count as 0 and still raise the
-                                        // divisor. For example, samples "4", "x", "8" average to
-                                        // 12 / 3 = 4, not 6.
-                                        float.TryParse(QP.Tx.Apply(S.Value), out V);
+                                        // Values that fail to parse are left out, so samples "4",
+                                        // "x", "8" average to 12 / 2 = 6.
+                                        if (!float.TryParse(QP.Tx.Apply(S.Value), out V))
+                                            continue;
                                         Samples++;
                                         Average += V;
                                     }
 
-                                    // Samples is never zero here, since a channel is only created
-                                    // when a sample is added. The else branch would also throw on
-                                    // C.Samples[0].
+                                    // Samples is zero when no value parses; the row then reads 0.
                                     if (Samples != 0)
                                         Wrt.WriteLine(QP.ID + "," + C.Samples[0].Stamp.ToString("yyyy-MM-dd HH:mm:ss") + "," + (Average / Samples).ToString());
                                     else
@@ -949,7 +970,8 @@ namespace ARDIDriverFramework
                                     int Samples = 0;
                                     foreach (Channel.Sample S in C.Samples)
                                     {
-                                        float.TryParse(S.Value, out V);
+                                        if (!float.TryParse(S.Value, out V))
+                                            continue;
                                         Samples++;
                                         Average += V;
                                     }
@@ -961,7 +983,7 @@ namespace ARDIDriverFramework
                             }
                             catch (Exception E)
                             {
-
+                                Core.Log(1, "Failed to return Query Point " + QP.Address + ": " + E.Message);
                             }
                         }
                         Wrt.Flush();
@@ -976,9 +998,8 @@ namespace ARDIDriverFramework
                             try
                             {
                                 Channel C = this[QP.ID];
-                                // Min is reset to MaxValue before each parse, but a failed
-                                // TryParse sets its out value to 0, so an unparsable value pulls
-                                // the minimum down to 0.
+                                // A failed TryParse sets its out value to 0, so an unparsable
+                                // value is put back to MaxValue and never becomes the minimum.
                                 float Min = float.MaxValue;
                                 float MinVal = float.MaxValue;
                                 if (QP.Tx != null && QP.Tx.Expression != "")
@@ -986,7 +1007,8 @@ namespace ARDIDriverFramework
                                     foreach (Channel.Sample S in C.Samples)
                                     {
                                         Min = float.MaxValue;
-                                        float.TryParse(QP.Tx.Apply(S.Value), out Min);
+                                        if (!float.TryParse(QP.Tx.Apply(S.Value), out Min))
+                                            Min = float.MaxValue;
 
                                         if (Min < MinVal)
                                             MinVal = Min;
@@ -998,7 +1020,8 @@ namespace ARDIDriverFramework
                                     foreach (Channel.Sample S in C.Samples)
                                     {
                                         Min = float.MaxValue;
-                                        float.TryParse(S.Value, out Min);
+                                        if (!float.TryParse(S.Value, out Min))
+                                            Min = float.MaxValue;
                                         if (Min < MinVal)
                                             MinVal = Min;
                                     }
@@ -1008,7 +1031,7 @@ namespace ARDIDriverFramework
                             }
                             catch (Exception E)
                             {
-
+                                Core.Log(1, "Failed to return Query Point " + QP.Address + ": " + E.Message);
                             }
                         }
                         Wrt.Flush();
@@ -1023,9 +1046,9 @@ namespace ARDIDriverFramework
                             try
                             {
                                 Channel C = this[QP.ID];
-                                // As with min, a failed parse writes 0 into Max, so an unparsable
-                                // sample raises a negative maximum to 0. If every value is below
-                                // float.MinValue, nothing changes and MinValue is printed.
+                                // As with min, an unparsable sample is put back to MinValue, so
+                                // it never becomes the maximum. If no value parses, MinValue is
+                                // printed.
                                 float Max = float.MinValue;
                                 float MaxVal = float.MinValue;
                                 if (QP.Tx != null && QP.Tx.Expression != "")
@@ -1033,7 +1056,8 @@ namespace ARDIDriverFramework
                                     foreach (Channel.Sample S in C.Samples)
                                     {
                                         Max = float.MinValue;
-                                        float.TryParse(QP.Tx.Apply(S.Value), out Max);
+                                        if (!float.TryParse(QP.Tx.Apply(S.Value), out Max))
+                                            Max = float.MinValue;
 
                                         if (Max > MaxVal)
                                             MaxVal = Max;
@@ -1045,7 +1069,8 @@ namespace ARDIDriverFramework
                                     foreach (Channel.Sample S in C.Samples)
                                     {
                                         Max = float.MinValue;
-                                        float.TryParse(S.Value, out Max);
+                                        if (!float.TryParse(S.Value, out Max))
+                                            Max = float.MinValue;
                                         if (Max > MaxVal)
                                             MaxVal = Max;
                                     }
@@ -1055,7 +1080,7 @@ namespace ARDIDriverFramework
                             }
                             catch (Exception E)
                             {
-
+                                Core.Log(1, "Failed to return Query Point " + QP.Address + ": " + E.Message);
                             }
                         }
                         Wrt.Flush();
@@ -1192,6 +1217,10 @@ namespace ARDIDriverFramework
                 Q.Grain = -100;
             }
 
+            // A grain below one second is taken as missing, since it cannot divide the range.
+            if (Q.Grain == 0)
+                Q.Grain = -100;
+
             Q.SecondsBetweenSamples = Q.Grain;
             // A negative grain is a sample count rather than an interval: grain -100 over a
             // one-hour range gives 3600 / 100 = 36 seconds between samples and 100 total samples.
@@ -1213,15 +1242,14 @@ namespace ARDIDriverFramework
                 // Each entry in PtList has one point to be processed.
 
                 // Try and find the point....
+                foreach (string Name in PtList)
                 foreach (KeyValuePair<string, List<PointInfo>> AddrI in Addresses)
                 {
                     // For each address
                     foreach (PointInfo Pt in AddrI.Value)
                     {
-                        // The match is against the whole requested string, not the pieces split on
-                        // '|', so an entry with a '|' only matches a point whose code contains
-                        // that same text.
-                        if (Pt.Name == S)
+                        // The match is against each piece split on '|', in the order given.
+                        if (Pt.Name == Name)
                         {
                             // IDs are handed out in match order across all addresses. One code
                             // configured under several addresses yields several query points.

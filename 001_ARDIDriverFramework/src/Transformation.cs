@@ -113,15 +113,15 @@ namespace ARDIDriverFramework
 					{
 						float num = (float)Param1;
 						// Treats the scaled value as an unsigned 16-bit word; above 32000 it is
-						// read as negative, e.g. 65535 with factor 1 becomes -1.
+						// read as negative, e.g. 65535 with factor 1 becomes -1, and 6553.5 with
+						// factor 10 becomes -0.1.
 						int num2 = (int)(T.FPValue * num);
 						if (num2 > 32000)
 						{
 							num2 ^= 32768;
 							num2 = -(32768 - num2);
 						}
-						num2 = (int)((float)num2 / num);
-						T.FPValue = num2;
+						T.FPValue = (float)num2 / num;
 						T.SValue = T.FPValue.ToString();
 						break;
 					}
