@@ -153,10 +153,12 @@ namespace eDNA
 						Return = new eDNAPoint();
 						Return.ID = iId;
 						Return.Name = iServer + "." + iService + "." + iTag;
+						Return.Server = iServer;
+						Return.Service = iService;
 					}
-
-					Configuration.EzFindPointsRemoveKey(handle);
 				}
+
+				Configuration.EzFindPointsRemoveKey(handle);
 			} else {
 				string Msg = "";
 				Configuration.EzFindPointsGetLastError(out Msg);
@@ -185,10 +187,12 @@ namespace eDNA
 						Return = new eDNAPoint();
 						Return.ID = iId;
 						Return.Name = iServer + "." + iService + "." + iTag;
+						Return.Server = iServer;
+						Return.Service = iService;
 					}
-
-					Configuration.EzFindPointsRemoveKey(handle);
 				}
+
+				Configuration.EzFindPointsRemoveKey(handle);
 			} else {
 				if (Return == null) {
 					Return = FindPointByDescription(Name);
@@ -503,10 +507,10 @@ namespace eDNA
 
 		public void UpdateValues()
 		{
-			if (this.PointIDs == null)
+			if (this.PointIDs == null || this.PointIDs.Length != this.Count)
 			{
-				// The names are cached. Changing the list other than through these Add methods
-				// leaves the cache stale.
+				// The names are cached, and built again after these Add methods or when a
+				// removal through the inherited List methods changes the count.
 				this.PointIDs = new string[this.Count];
 				{
 					int lPos = 0;
@@ -599,6 +603,7 @@ namespace eDNA
 				{
 					MyV.Stop();
 					Console.WriteLine("Query " + this.ID + " Failed After " + MyV.Elapsed + " seconds - " + e.Message + " / " + e.StackTrace);
+					this.Error = e.Message;
 				}
 			}
 		}

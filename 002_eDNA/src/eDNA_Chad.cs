@@ -163,15 +163,14 @@ namespace eDNA
 
 			int iHandle = 0;
 			// The path is split on '!' and everything except the last two segments is rebuilt as
-			// the parent path. For "A!B!C!D" the loop keeps only A and B, giving "AB!". Empty
-			// segments are skipped and no '!' follows the first kept segment.
+			// the parent path. For "A!B!C!D" the loop keeps only A and B, giving "A!B!". Empty
+			// segments are skipped and a '!' follows each kept segment.
 			String[] iPathSplit = Path.Split(new char[] { '!' });
 			string sParentPath = "";
 			for (int i = 0; i < iPathSplit.Length - 2; i++) {
 				if (iPathSplit[i] != "") {
 					sParentPath += iPathSplit[i];
-					if (i > 0)
-						sParentPath += "!";
+					sParentPath += "!";
 				}
 			}
 			// The lookup sends the parent path built above, not the full path that was passed in,
@@ -383,8 +382,14 @@ namespace eDNA
 					Cp.EDNAPoint = sLinkedPoint;
 					Cp.Attribute = sMemberName;
 					Cp.Path = sPath;
+					Cp.Server = sServer;
 					iResult.Add(Cp);
 				}
+			} else {
+				String Msg = "";
+				CHaD.GetLastChadError(ref Msg);
+				Console.WriteLine(Msg);
+				throw new eDNAException(Msg);
 			}
 
 			return iResult;
