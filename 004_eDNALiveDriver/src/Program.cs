@@ -117,20 +117,20 @@ namespace eDNALiveDriver
                                                 {
                                                     // One historian point can feed several channels, so
                                                     // each eDNA point name maps to a list of channel
-                                                    // paths rather than to a single one.
+                                                    // paths rather than to a single one, and is polled once.
                                                     if (!PathMapping.ContainsKey(chadpoint.EDNAPoint))
                                                     {
                                                         PathMapping.Add(chadpoint.EDNAPoint, new List<string>()); 
+                                                        List.Add(chadpoint.GetPoint());
                                                     }
                                                     PathMapping[chadpoint.EDNAPoint].Add(path);
-                                                    List.Add(chadpoint.GetPoint());
+                                                    // Removing the matched path keeps a channel from
+                                                    // being mapped twice, and leaves in points only what
+                                                    // the direct-name step below still has to resolve.
+                                                    points.Remove(path);
+                                                    mapped++;
                                                 }
                                                 catch { }
-                                                // Removing the matched path keeps a channel from
-                                                // being mapped twice, and leaves in points only what
-                                                // the direct-name step below still has to resolve.
-                                                points.Remove(path);
-                                                mapped++;
                                             }
                                             catch { }
                                         }
@@ -188,12 +188,13 @@ namespace eDNALiveDriver
                 // is counted as mapped, and its Reference is the channel path removed from points.
                 foreach (eDNAPoint point in eDNAPointList.CreateFromArray(points.ToArray()))
                 {
-                    List.Add(point);
                     try
                     {
+                        // A point that CHaD already mapped is polled once, for all its channels.
                         if (!PathMapping.ContainsKey(point.Name))
                         {
                             PathMapping.Add(point.Name, new List<string>());
+                            List.Add(point);
                         }
                         PathMapping[point.Name].Add(point.Reference);
                         points.Remove(point.Reference);
@@ -241,12 +242,13 @@ namespace eDNALiveDriver
                 {
                     try
                     {
-                        // A non-empty ValueString is sent as text after dropping ".000", so
-                        // "12.000" becomes "12". An empty ValueString falls back to the numeric
-                        // Value.
+                        // A non-empty ValueString is sent as text after dropping a trailing ".000",
+                        // so "12.000" becomes "12" and "12.0005" stays. An empty ValueString falls
+                        // back to the numeric Value.
                         if (point.ValueString != "")
                         {
-                            point.ValueString = point.ValueString.Replace(".000", "");
+                            if (point.ValueString.EndsWith(".000"))
+                                point.ValueString = point.ValueString.Remove(point.ValueString.Length - 4);
                             // A point name with no mapping throws inside this try. Only that point
                             // is skipped, and the remaining points are still forwarded.
                             foreach (string path in PathMapping[point.Name])
