@@ -647,7 +647,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
         public static int GetCMRecCnts(string szServiceName, out string szServiceType, out int existCnt, out int maxCnt)
         {
             StringBuilder sbServiceType = new StringBuilder(20);
-            int retVal = GetCMRecCnts(szServiceName, sbServiceType, (ushort)(sbServiceType.Capacity + 1), out existCnt, out maxCnt);
+            // nType selects the database (eLocalDB = 0), not the buffer length.
+            int retVal = GetCMRecCnts(szServiceName, sbServiceType, (ushort)0, out existCnt, out maxCnt);
             szServiceType = (retVal == 0) ? sbServiceType.ToString().TrimEnd(new char[] { '\0' }).Trim() : "";
             return retVal;
         }

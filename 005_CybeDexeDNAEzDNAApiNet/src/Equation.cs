@@ -47,7 +47,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// <param name="sbResult">String Builder Object Pointer to be placed onto</param>
         /// <param name="count">How many characters in the equation?</param>
         /// <returns>0 if the function succeded</returns>
-        [DllImport("ezdnaapi.dll", EntryPoint = "DnaGetStringExpression")]
+        [DllImport("ezdnaapi.dll", EntryPoint = "DnaGetCodeExpression")]
         private static extern Int32 DnaGetCodeExpression(String szCode, out Double dResult, StringBuilder sbResult, Int32 count);
 
         /// <summary>
@@ -410,9 +410,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
             // The out value is first written into a local. This lets the method decide on the
             // return code before either out parameter is assigned.
             Double dblResult = 0;
-            // This binds to the native DnaGetStringExpression entry point through the
-            // DnaGetCodeExpression import. That import adds an out double before the buffer, so
-            // one call yields both a numeric and a text result.
+            // The native DnaGetCodeExpression takes an out double before the buffer, so one call
+            // yields both a numeric and a text result.
             Int32 nRetVal = DnaGetCodeExpression(szCode, out dblResult, sbResult, sbResult.Capacity + 1);
             // Both out parameters are taken from the native results only when the return code is
             // 0. Any other code resets them to an empty string and 0. The caller therefore gets

@@ -66,11 +66,11 @@ namespace CybeDex.eDNA.EzDNAApiNet
             UInt16[] MilliList, UInt16[] StatusList, string[] ValueList, out String Error)
         {
             //Check if the input arrays are the same size
-            if ((TimeList.Length != StatusList.Length) || (StatusList.Length != ValueList.Length))
+            if ((TimeList.Length != MilliList.Length) || (TimeList.Length != StatusList.Length) || (StatusList.Length != ValueList.Length))
             {
-                // Only the time, status and value lists are compared here.
+                // The native call reads Count entries from every list.
                 throw new EzDNAApiNetException(
-                    "TimeList, StatusList, and ValueList contain a different number of elements.");
+                    "TimeList, MilliList, StatusList, and ValueList contain a different number of elements.");
             }
 
             StringBuilder Err = new StringBuilder();
@@ -154,7 +154,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the fields that Equals compares, so equal objects hash alike.
+            return HashCode.Combine(this.usValue, this.strValue);
         }
 
         public override string ToString()
@@ -165,10 +166,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
 
         internal void InitializeData(byte[] inValueByte, string valueAsString = null)
         {
-            // The first eight bytes are read as a double and rounded to a UInt16. Convert.ToUInt16
-            // throws OverflowException for a value below 0 or above 65535, so inValueByte must
-            // hold at least eight bytes.
-            usValue = Convert.ToUInt16(BitConverter.ToDouble(inValueByte, 0));
+            // The state number is the first two bytes, and its label starts at byte 2.
+            usValue = BitConverter.ToUInt16(inValueByte, 0);
             if (valueAsString == null)
                 strValue = System.Text.Encoding.Default.GetString(inValueByte, 2, 14).TrimEnd('\0').Trim();
             else

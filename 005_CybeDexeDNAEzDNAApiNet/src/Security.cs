@@ -499,6 +499,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
             // whole loop.
             int totalLen = 65 * 32;
             IntPtr pc = System.Runtime.InteropServices.Marshal.AllocHGlobal(totalLen);
+            // Cleared so that slots the first call leaves unwritten read as empty.
+            ZeroMemory(pc, totalLen);
 
             offset = 0;
             for (int i = 0; i < 32; i++)

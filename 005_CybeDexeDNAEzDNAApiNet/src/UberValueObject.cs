@@ -75,7 +75,22 @@ namespace CybeDex.eDNA.EzDNAApiNet
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the tag and the field that Equals compares for it, so equal objects hash
+            // alike.
+            switch (uberDataTypeEnum)
+            {
+                case UberDataTypeEnum.UDR_DATA_TYPE_STRING:
+                    return HashCode.Combine(uberDataTypeEnum, strValue);
+                case UberDataTypeEnum.UDR_DATA_TYPE_DOUBLE:
+                    return HashCode.Combine(uberDataTypeEnum, dValue);
+                case UberDataTypeEnum.UDR_DATA_TYPE_FLOAT:
+                    return HashCode.Combine(uberDataTypeEnum, fValue);
+                case UberDataTypeEnum.UDR_DATA_TYPE_INT64:
+                    return HashCode.Combine(uberDataTypeEnum, i64Value);
+                case UberDataTypeEnum.UDR_DATA_TYPE_MULTI_STATE:
+                    return HashCode.Combine(uberDataTypeEnum, multiStateObject);
+            }
+            return uberDataTypeEnum.GetHashCode();
         }
 
         public override string ToString()
@@ -105,9 +120,13 @@ namespace CybeDex.eDNA.EzDNAApiNet
             switch (uberDataTypeEnum)
             {
                 case UberDataTypeEnum.UDR_DATA_TYPE_STRING:
-                    strValue = System.BitConverter.ToString(inValueByte, 0);
-                    dValue = System.BitConverter.ToDouble(inValueByte, 0);
-                    fValue = System.BitConverter.ToSingle(inValueByte, 0);
+                    // The buffer holds the text up to its first NUL; the numeric copies are the
+                    // text's value, or 0 when it is not a number.
+                    strValue = valueAsString ?? System.Text.Encoding.Default.GetString(inValueByte).Split('\0')[0].Trim();
+                    double number;
+                    double.TryParse(strValue, out number);
+                    dValue = number;
+                    fValue = Convert.ToSingle(dValue);
                     break;
                 case UberDataTypeEnum.UDR_DATA_TYPE_DOUBLE:
                     dValue = System.BitConverter.ToDouble(inValueByte, 0);
