@@ -351,8 +351,8 @@ namespace PIHistoryDriver
 
 
 
-                // Prepare sets our starting position in ARDI and prevents us
-                // from starting our run again until we call finish() after Samples
+                // Prepare sets our starting position in ARDI; the framework calls
+                // Finish after Run returns, once the Samples are in
                 Q.Prepare();
 
                 try
