@@ -1006,7 +1006,6 @@ namespace ARDIDriverFramework
                                 {
                                     foreach (Channel.Sample S in C.Samples)
                                     {
-                                        Min = float.MaxValue;
                                         if (!float.TryParse(QP.Tx.Apply(S.Value), out Min))
                                             Min = float.MaxValue;
 
@@ -1019,7 +1018,6 @@ namespace ARDIDriverFramework
                                 {
                                     foreach (Channel.Sample S in C.Samples)
                                     {
-                                        Min = float.MaxValue;
                                         if (!float.TryParse(S.Value, out Min))
                                             Min = float.MaxValue;
                                         if (Min < MinVal)
@@ -1055,7 +1053,6 @@ namespace ARDIDriverFramework
                                 {
                                     foreach (Channel.Sample S in C.Samples)
                                     {
-                                        Max = float.MinValue;
                                         if (!float.TryParse(QP.Tx.Apply(S.Value), out Max))
                                             Max = float.MinValue;
 
@@ -1068,7 +1065,6 @@ namespace ARDIDriverFramework
                                 {
                                     foreach (Channel.Sample S in C.Samples)
                                     {
-                                        Max = float.MinValue;
                                         if (!float.TryParse(S.Value, out Max))
                                             Max = float.MinValue;
                                         if (Max > MaxVal)
