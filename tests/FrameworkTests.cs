@@ -7,7 +7,7 @@ using static ARDIDriverFramework.ARDIHistoryDriverCore;
 
 namespace DriverTests
 {
-	/// <summary>Rules of the driver framework (001) that the drivers rest on.</summary>
+	/// <summary>Rules of the driver framework that the drivers rest on.</summary>
 	public class FrameworkTests
 	{
 		private static Transformation Tx(string expression)
@@ -80,7 +80,7 @@ namespace DriverTests
 					Stack.Point("P1:5:text", "PUMP1.STATE"), Stack.Point("V1:5:text", "VALVE1.STATE"),
 					Stack.Point("V2:5:text", "VALVE2.STATE"), Stack.Point("V3:6:text", "VALVE3.STATE"));
 				s.StartHost();
-				s.StartDriver("004_eDNALiveDriver", "eDNALiveDriver", port);
+				s.StartDriver("eDNALiveDriver", "eDNALiveDriver", port);
 				s.Host.WaitFor(l => l == "consolidator: P1:5:text=Running");
 				s.Host.WaitFor(l => l == "consolidator: V1:5:text=None / Unknown");
 				s.Host.WaitFor(l => l == "consolidator: V2:5:text=None / Unknown");

@@ -39,7 +39,7 @@ namespace DriverTests
 			S = new Stack(data.ToString());
 			S.Source(Port, Stack.FreePort(), 2, 1, "SITE.LIVE.", 60, points);
 			S.StartHost();
-			Driver = S.StartDriver("003_PIHistoryDriver", "PIHistoryDriver", Port, "-e12 -t3");
+			Driver = S.StartDriver("PIHistoryDriver", "PIHistoryDriver", Port, "-e12 -t3");
 			Driver.WaitFor(l => l == "Connected. Waiting for Query");
 		}
 
@@ -131,7 +131,7 @@ namespace DriverTests
 				int port = Stack.FreePort();
 				s.Source(port, Stack.FreePort(), 2, 1, "SITE.LIVE.", 60, Stack.Point("Level", "SITE.LIVE.TANK1.LEVEL"));
 				s.StartHost();
-				Proc driver = s.StartDriver("003_PIHistoryDriver", "PIHistoryDriver", port);
+				Proc driver = s.StartDriver("PIHistoryDriver", "PIHistoryDriver", port);
 				Assert.Equal("OK", Stack.Send(port, "spindown").Trim());
 				Assert.True(driver.Exits(10));
 			}

@@ -10,7 +10,7 @@ namespace DriverTests
 	/// <summary>The built eDNALiveDriver against the ARDI stand-in and the eDNA library stand-in.</summary>
 	public class LiveDriverTests
 	{
-		private const string Driver = "004_eDNALiveDriver";
+		private const string Driver = "eDNALiveDriver";
 
 		[Fact]
 		public void SendsTransformedAndLookedUpValuesWithHeartbeatAndOnlyChangesAfterwards()

@@ -8,7 +8,7 @@ using Xunit;
 namespace DriverTests
 {
 	/// <summary>
-	/// The eDNA wrapper's (002) own calls, in this process, against the eDNA library stand-in that
+	/// The eDNA wrapper's own calls, in this process, against the eDNA library stand-in that
 	/// the build puts beside the tests.
 	/// </summary>
 	public class WrapperTests
