@@ -11,21 +11,20 @@ namespace ARDIDriverFramework
 	{
 		public override void Command(string S, Stream Resp)
 		{
-			string[] result = S.Split('|');
-			int num = 0;
+			string[] fields = S.Split('|');
+			int id = 0;
 			ARDILiveDriver Driver = (ARDILiveDriver)this.Driver;
-			string a = result [0];
-			switch (a) {
+			switch (fields [0]) {
 			case "pause":
 				try {
 					// The second field is the source ID; IDs of zero or below are rejected, and a
 					// missing field throws and is logged as a parse failure.
-					num = int.Parse (result [1]);
-					if (num > 0) {
-						ARDILiveDriverCore coreByID = Driver.GetCoreByID (num);
+					id = int.Parse (fields [1]);
+					if (id > 0) {
+						ARDILiveDriverCore core = Driver.GetCoreByID (id);
 						// An unknown ID is ignored silently; the reply is still OK.
-						if (coreByID != null)
-							coreByID.Pause ();
+						if (core != null)
+							core.Pause ();
 					} else
 						Driver.Log (0, "Unable to find a source with that ID number");
 				} catch (Exception ex) {
@@ -34,15 +33,15 @@ namespace ARDIDriverFramework
 				break;
 			case "resume":
 				try {
-					num = int.Parse (result [1]);
-					if (num > 0) {
-						ARDILiveDriverCore coreByID2 = Driver.GetCoreByID (num);
-						if (coreByID2 != null)
-							coreByID2.Resume ();
+					id = int.Parse (fields [1]);
+					if (id > 0) {
+						ARDILiveDriverCore core = Driver.GetCoreByID (id);
+						if (core != null)
+							core.Resume ();
 					} else
 						Driver.Log (0, "Unable to find a source with that ID number");
-				} catch (Exception ex2) {
-					Driver.Log (0, "Unable to parse source ID - " + ex2.Message);
+				} catch (Exception ex) {
+					Driver.Log (0, "Unable to parse source ID - " + ex.Message);
 				}
 				break;
 			// Spindown stops every core and then the driver; each worker sends its stop heartbeat
@@ -59,43 +58,43 @@ namespace ARDIDriverFramework
 				return;
 			case "uprate":
 				try {
-					num = int.Parse (result [1]);
-					if (num > 0) {
-						ARDILiveDriverCore coreByID3 = Driver.GetCoreByID (num);
-						if (coreByID3 != null) {
+					id = int.Parse (fields [1]);
+					if (id > 0) {
+						ARDILiveDriverCore core = Driver.GetCoreByID (id);
+						if (core != null) {
 							try {
 								// The new rate takes effect after the current sleep in the core's
 								// main loop ends.
-								coreByID3.SampleRate = int.Parse (result [2]);
-								Driver.Log (0, "Sample Rate Updated: " + result [2]);
-							} catch (Exception ex3) {
-								coreByID3.Log (0, "Unable to set sample rate on driver core - " + ex3.Message);
+								core.SampleRate = int.Parse (fields [2]);
+								Driver.Log (0, "Sample Rate Updated: " + fields [2]);
+							} catch (Exception ex) {
+								core.Log (0, "Unable to set sample rate on driver core - " + ex.Message);
 							}
 						}
 					} else
 						Driver.Log (0, "Unable to find a source with that ID number");
-				} catch (Exception ex4) {
-					Driver.Log (0, "Unable to parse source ID - " + ex4.Message);
+				} catch (Exception ex) {
+					Driver.Log (0, "Unable to parse source ID - " + ex.Message);
 				}
 				break;
 			case "reload":
 				try {
-					num = int.Parse (result [1]);
-					if (num > 0) {
-						ARDILiveDriverCore coreByID4 = Driver.GetCoreByID (num);
-						if (coreByID4 != null) {
+					id = int.Parse (fields [1]);
+					if (id > 0) {
+						ARDILiveDriverCore core = Driver.GetCoreByID (id);
+						if (core != null) {
 							try {
 								// Reload blocks this handler for at least 1.2 sample periods while
 								// the worker stops.
-								coreByID4.Reload ();
-							} catch (Exception ex5) {
-								coreByID4.Log (0, "An exception occured while reloading - " + ex5.Message);
+								core.Reload ();
+							} catch (Exception ex) {
+								core.Log (0, "An exception occured while reloading - " + ex.Message);
 							}
 						}
 					} else
 						Driver.Log (0, "Unable to find a source with that ID number");
-				} catch (Exception ex6) {
-					Driver.Log (0, "Unable to parse source ID - " + ex6.Message);
+				} catch (Exception ex) {
+					Driver.Log (0, "Unable to parse source ID - " + ex.Message);
 				}
 				break;
 			default:
