@@ -45,7 +45,7 @@ namespace ARDIDriverFramework
 				signfix
 			}
 
-			public Transformation.Element.EleType Function;
+			public EleType Function;
 			public object Param1;
 			public object Param2;
 
@@ -53,7 +53,7 @@ namespace ARDIDriverFramework
 			{
 				switch (Function)
 				{
-				case Transformation.Element.EleType.lowcut:
+				case EleType.lowcut:
 					{
 						if (T.FPValue < (float)Param1)
 						{
@@ -62,7 +62,7 @@ namespace ARDIDriverFramework
 						}
 						break;
 					}
-				case Transformation.Element.EleType.bpoint:
+				case EleType.bpoint:
 					{
 						if (T.FPValue >= (float)Param1)
 						{
@@ -76,30 +76,30 @@ namespace ARDIDriverFramework
 						}
 						break;
 					}
-				case Transformation.Element.EleType.offset:
+				case EleType.offset:
 					{
 						T.FPValue += (float)Param1;
 						T.SValue = T.FPValue.ToString();
 						break;
 					}
-				case Transformation.Element.EleType.round:
+				case EleType.round:
 					{
-						T.FPValue = (float)Math.Round((double)T.FPValue, (int)Param1);
+						T.FPValue = (float)Math.Round(T.FPValue, (int)Param1);
 						T.SValue = T.FPValue.ToString();
 						break;
 					}
-				case Transformation.Element.EleType.scale:
+				case EleType.scale:
 					{
 						T.FPValue = ((Scaling)Param1).Interpolate(T.FPValue);
 						T.SValue = T.FPValue.ToString();
 						break;
 					}
-				case Transformation.Element.EleType.match:
+				case EleType.match:
 					{
-						Dictionary<string, string> dictionary = (Dictionary<string, string>)Param1;
-						if (dictionary.ContainsKey(T.SValue))
+						Dictionary<string, string> matches = (Dictionary<string, string>)Param1;
+						if (matches.ContainsKey(T.SValue))
 						{
-							T.SValue = dictionary[T.SValue];
+							T.SValue = matches[T.SValue];
 							// Matched text that is not numeric sets the numeric value to 0 for
 							// later steps.
 							if (!float.TryParse(T.SValue, out T.FPValue))
@@ -109,19 +109,19 @@ namespace ARDIDriverFramework
 						}
 						break;
 					}
-				case Transformation.Element.EleType.signfix:
+				case EleType.signfix:
 					{
-						float num = (float)Param1;
+						float factor = (float)Param1;
 						// Treats the scaled value as an unsigned 16-bit word; above 32000 it is
 						// read as negative, e.g. 65535 with factor 1 becomes -1, and 6553.5 with
 						// factor 10 becomes -0.1.
-						int num2 = (int)(T.FPValue * num);
-						if (num2 > 32000)
+						int word = (int)(T.FPValue * factor);
+						if (word > 32000)
 						{
-							num2 ^= 32768;
-							num2 = -(32768 - num2);
+							word ^= 32768;
+							word = -(32768 - word);
 						}
-						T.FPValue = (float)num2 / num;
+						T.FPValue = word / factor;
 						T.SValue = T.FPValue.ToString();
 						break;
 					}
@@ -146,63 +146,61 @@ namespace ARDIDriverFramework
 
 		private void Compile()
 		{
-			string[] array = Expression.Split('^');
-			foreach (string text in array) {
-				bool flag = true;
+			foreach (string step in Expression.Split('^')) {
+				bool known = true;
 				Element element = new Element ();
-				string[] array2 = text.Split('|');
-				string text2 = array2 [0].Trim ().ToUpper ();
-				switch (text2) {
+				string[] args = step.Split('|');
+				switch (args [0].Trim ().ToUpper ()) {
 				case "SCALE":
 				case "SCALING":
 					element.Function = Element.EleType.scale;
 					// Args are in-min, in-max, out-min, out-max, parsed with the current culture's
 					// number format.
-					element.Param1 = new Scaling (float.Parse (array2 [1].Trim ()), float.Parse (array2 [2].Trim ()), float.Parse (array2 [3].Trim ()), float.Parse (array2 [4].Trim ()));
+					element.Param1 = new Scaling (float.Parse (args [1].Trim ()), float.Parse (args [2].Trim ()), float.Parse (args [3].Trim ()), float.Parse (args [4].Trim ()));
 					break;
 				case "LOWCUT":
 					element.Function = Element.EleType.lowcut;
-					element.Param1 = float.Parse (array2 [1].Trim ());
+					element.Param1 = float.Parse (args [1].Trim ());
 					break;
 				case "BPOINT":
 					element.Function = Element.EleType.bpoint;
-					element.Param1 = float.Parse (array2 [1].Trim ());
+					element.Param1 = float.Parse (args [1].Trim ());
 					break;
 				case "OFFSET":
 					element.Function = Element.EleType.offset;
-					element.Param1 = float.Parse (array2 [1].Trim ());
+					element.Param1 = float.Parse (args [1].Trim ());
 					break;
 				case "SIGNFIX":
 					element.Function = Element.EleType.signfix;
-					element.Param1 = float.Parse (array2 [1].Trim ());
+					element.Param1 = float.Parse (args [1].Trim ());
 					break;
 				case "ROUND":
 					element.Function = Element.EleType.round;
-					element.Param1 = int.Parse (array2 [1].Trim ());
+					element.Param1 = int.Parse (args [1].Trim ());
 					break;
 				case "MATCH":
 					element.Function = Element.EleType.match;
-					Dictionary<string, string> dictionary = new Dictionary<string, string> ();
+					Dictionary<string, string> matches = new Dictionary<string, string> ();
 					// Args alternate from-value and to-value; an odd count throws on the last
 					// pair, and a repeated from-value throws in Add.
-					for (int j = 1; j < array2.Length; j += 2) {
-						dictionary.Add (array2 [j], array2 [j + 1]);
+					for (int j = 1; j < args.Length; j += 2) {
+						matches.Add (args [j], args [j + 1]);
 					}
-					element.Param1 = dictionary;
+					element.Param1 = matches;
 					break;
 				case "BINARY":
 					element.Function = Element.EleType.match;
-					Dictionary<string, string> dictionary2 = new Dictionary<string, string> ();
+					Dictionary<string, string> binaryMatches = new Dictionary<string, string> ();
 					// BINARY is MATCH with fixed keys "0" and "1".
-					dictionary2.Add ("0", array2 [1]);
-					dictionary2.Add ("1", array2 [2]);
-					element.Param1 = dictionary2;
+					binaryMatches.Add ("0", args [1]);
+					binaryMatches.Add ("1", args [2]);
+					element.Param1 = binaryMatches;
 					break;
 				default:
-					flag = false;
+					known = false;
 					break;
 				}
-				if (flag) {
+				if (known) {
 					if (Actions == null)
 						Actions = new List<Element> ();
 					Actions.Add (element);
