@@ -82,12 +82,12 @@ namespace ARDIDriverFramework
 			ConsolidatorHost = Options ["host"];
 			if (ConsolidatorHost == "localhost") {
 				ConsolidatorHost = Driver.Host;
-				int num = ConsolidatorHost.IndexOf ('/');
-				if (num != -1)
-					ConsolidatorHost = ConsolidatorHost.Substring (0, num);
-				num = ConsolidatorHost.IndexOf (':');
-				if (num != -1)
-					ConsolidatorHost = ConsolidatorHost.Substring (0, num);
+				int separator = ConsolidatorHost.IndexOf ('/');
+				if (separator != -1)
+					ConsolidatorHost = ConsolidatorHost.Substring (0, separator);
+				separator = ConsolidatorHost.IndexOf (':');
+				if (separator != -1)
+					ConsolidatorHost = ConsolidatorHost.Substring (0, separator);
 			}
 		}
 
@@ -132,7 +132,7 @@ namespace ARDIDriverFramework
 					}
 					// Only values that differ from the last sent value are marked, so unchanged
 					// points are not resent.
-					if (!(livePointInfo.LastValue == text)) {
+					if (livePointInfo.LastValue != text) {
 						livePointInfo.NewValue = text;
 						livePointInfo.Changed = true;
 					}
@@ -163,12 +163,7 @@ namespace ARDIDriverFramework
 				this.Consolidator = null;
 			}
 			StringBuilder stringBuilder = new StringBuilder ();
-			stringBuilder.Append (string.Concat (new object[] {
-				"asset=",
-				base.AssetID,
-				"&port=",
-				Driver.Port
-			}));
+			stringBuilder.Append ("asset=" + base.AssetID + "&port=" + Driver.Port);
 			// Change flags are cleared only when the consolidator was reached; otherwise changes
 			// stay pending and the host post carries only asset, port and extra data.
 			if (this.Consolidator != null) {
@@ -183,9 +178,9 @@ namespace ARDIDriverFramework
 						}
 					}
 				}
-				foreach (string key2 in this.ExtraData.Keys) {
-					textWriter.Write (key2 + "=" + this.ExtraData [key2] + "\r\n");
-					stringBuilder.Append ("&" + WebUtility.UrlEncode (key2) + "=" + WebUtility.UrlEncode (this.ExtraData [key2]));
+				foreach (string key in this.ExtraData.Keys) {
+					textWriter.Write (key + "=" + this.ExtraData [key] + "\r\n");
+					stringBuilder.Append ("&" + WebUtility.UrlEncode (key) + "=" + WebUtility.UrlEncode (this.ExtraData [key]));
 				}
 				textWriter.Flush ();
 				textWriter.Close ();
@@ -200,15 +195,15 @@ namespace ARDIDriverFramework
 			byte[] bytes = System.Text.Encoding.ASCII.GetBytes (stringBuilder.ToString ());
 			httpWebRequest.Method = "POST";
 			httpWebRequest.ContentType = "application/x-www-form-urlencoded";
-			httpWebRequest.ContentLength = (long)bytes.Length;
+			httpWebRequest.ContentLength = bytes.Length;
 			try {
 				using (Stream requestStream = httpWebRequest.GetRequestStream()) {
 					requestStream.Write (bytes, 0, bytes.Length);
 				}
 				using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse ())
 					new StreamReader (httpWebResponse.GetResponseStream ()).ReadToEnd ();
-			} catch (Exception ex2) {
-				this.Log (0, "ERROR: Couldn't Update ARDI Host - " + ex2.Message);
+			} catch (Exception ex) {
+				this.Log (0, "ERROR: Couldn't Update ARDI Host - " + ex.Message);
 			}
 			// Extra data is cleared even if the post failed, so heartbeat values are never
 			// retried.
