@@ -13,25 +13,25 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// Produces the Key that the update/insert calls take and that eDnaHistMxClose later
         /// receives.
         /// </summary>
-        [DllImport("ezDNAApi.dll")]
+        [DllImport("ezdnaapi.dll")]
         public static extern int eDnaHistMxInitialize(out UInt32 Key, string Service);
 
-        [DllImport("ezDNAApi.dll")]
+        [DllImport("ezdnaapi.dll")]
         private static extern int eDnaHistMxUpdateInsert(UInt32 Key, string PointID, UInt16 Count,
             Int32[] TimeList, UInt16[] StatusList, string[] ValueList, StringBuilder Error, int lenError);
 
-        [DllImport("ezDNAApi.dll")]
+        [DllImport("ezdnaapi.dll")]
         private static extern int eDnaHistMxHSUpdateInsert(UInt32 Key, string PointID, UInt16 Count,
             Int32[] TimeList, UInt16[] MilliList, UInt16[] StatusList,
             string[] ValueList, StringBuilder Error, int iError);
 
-        [DllImport("ezDNAApi.dll")]
+        [DllImport("ezdnaapi.dll")]
         private static extern int eDnaHistMxWideUpdateInsert(Int32 Key, string PointId, Int32 AllowInserts, byte DataType,
             UInt16 Count, Int64[] Times, UInt32[] Nanoseconds, UInt16[] Statuses,
             Int64[] RawStatuses, string[] Values, StringBuilder Error, int ErrorLength);
 
 
-        [DllImport("ezDNAApi.dll")]
+        [DllImport("ezdnaapi.dll")]
         public static extern int eDnaHistMxClose(UInt32 Key);
 
 
