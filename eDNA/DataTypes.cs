@@ -589,20 +589,20 @@ namespace eDNA
 			public void Query()
 			{
 				System.Console.WriteLine("Running Query on Thread ID " + this.ID);
-				System.Diagnostics.Stopwatch MyV = new System.Diagnostics.Stopwatch();
-				MyV.Start();
+				System.Diagnostics.Stopwatch Watch = new System.Diagnostics.Stopwatch();
+				Watch.Start();
 				try
 				{
 					// Each job runs without threading, which stops the threaded split from
 					// starting again inside it.
 					this.Result = this.SubList.FetchHistory(Parent.Start, Parent.End, Parent.Samples, Parent.Function, false);
-					MyV.Stop();
-					System.Console.WriteLine("Query " + this.ID + " Success After " + MyV.Elapsed + " seconds on " + this.SubList.Count + " points");
+					Watch.Stop();
+					System.Console.WriteLine("Query " + this.ID + " Success After " + Watch.Elapsed + " seconds on " + this.SubList.Count + " points");
 				}
 				catch (Exception e)
 				{
-					MyV.Stop();
-					Console.WriteLine("Query " + this.ID + " Failed After " + MyV.Elapsed + " seconds - " + e.Message + " / " + e.StackTrace);
+					Watch.Stop();
+					Console.WriteLine("Query " + this.ID + " Failed After " + Watch.Elapsed + " seconds - " + e.Message + " / " + e.StackTrace);
 					this.Error = e.Message;
 				}
 			}

@@ -47,10 +47,10 @@ namespace eDNALiveDriver
                     // Address is read as "service:..."; only the part before the first colon is
                     // used. A null Address or an empty leading part leaves ServiceName empty, so
                     // channel keys are used unprefixed.
-                    string[] add = Address.Split(':');
-                    if (add[0] != "")
+                    string[] parts = Address.Split(':');
+                    if (parts[0] != "")
                     {
-                        ServiceName = add[0];
+                        ServiceName = parts[0];
                     }
 
                 }
