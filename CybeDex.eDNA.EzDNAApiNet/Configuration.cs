@@ -591,16 +591,16 @@ namespace CybeDex.eDNA.EzDNAApiNet
 
         public static int ReadCMRecordsRefFields(string strPointName, out string strRefField01, out string strRefField02, out string strRefField03, out string strRefField04, out string strRefField05, out string strRefField06, out string strRefField07, out string strRefField08, out string strRefField09, out string strRefField10, int iFlashMessage)
         {
-            StringBuilder sbRefField01 = new StringBuilder(250);
-            StringBuilder sbRefField02 = new StringBuilder(250);
-            StringBuilder sbRefField03 = new StringBuilder(250);
-            StringBuilder sbRefField04 = new StringBuilder(250);
-            StringBuilder sbRefField05 = new StringBuilder(250);
-            StringBuilder sbRefField06 = new StringBuilder(250);
-            StringBuilder sbRefField07 = new StringBuilder(250);
-            StringBuilder sbRefField08 = new StringBuilder(250);
-            StringBuilder sbRefField09 = new StringBuilder(250);
-            StringBuilder sbRefField10 = new StringBuilder(250);
+            StringBuilder sbRefField01 = new StringBuilder(GeneralConstants.MAX_REFERENCE_FIELD_SIZE);
+            StringBuilder sbRefField02 = new StringBuilder(GeneralConstants.MAX_REFERENCE_FIELD_SIZE);
+            StringBuilder sbRefField03 = new StringBuilder(GeneralConstants.MAX_REFERENCE_FIELD_SIZE);
+            StringBuilder sbRefField04 = new StringBuilder(GeneralConstants.MAX_REFERENCE_FIELD_SIZE);
+            StringBuilder sbRefField05 = new StringBuilder(GeneralConstants.MAX_REFERENCE_FIELD_SIZE);
+            StringBuilder sbRefField06 = new StringBuilder(GeneralConstants.MAX_REFERENCE_FIELD_SIZE);
+            StringBuilder sbRefField07 = new StringBuilder(GeneralConstants.MAX_REFERENCE_FIELD_SIZE);
+            StringBuilder sbRefField08 = new StringBuilder(GeneralConstants.MAX_REFERENCE_FIELD_SIZE);
+            StringBuilder sbRefField09 = new StringBuilder(GeneralConstants.MAX_REFERENCE_FIELD_SIZE);
+            StringBuilder sbRefField10 = new StringBuilder(GeneralConstants.MAX_REFERENCE_FIELD_SIZE);
 
             int retVal = ReadCMRecordsRefFields(strPointName, sbRefField01, (ushort)(sbRefField01.Capacity + 1), sbRefField02, (ushort)(sbRefField02.Capacity + 1), sbRefField03, (ushort)(sbRefField03.Capacity + 1), sbRefField04, (ushort)(sbRefField04.Capacity + 1), sbRefField05, (ushort)(sbRefField05.Capacity + 1), sbRefField06, (ushort)(sbRefField06.Capacity + 1), sbRefField07, (ushort)(sbRefField07.Capacity + 1), sbRefField08, (ushort)(sbRefField08.Capacity + 1), sbRefField09, (ushort)(sbRefField09.Capacity + 1), sbRefField10, (ushort)(sbRefField10.Capacity + 1), iFlashMessage);
 
@@ -655,10 +655,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
 
         public static int DnaGetServiceEntry(string ServiceType, string StartSvcName, out UInt32 Key, out string SvcName, out string SvcDesc, out string SvcType, out string Status)
         {
-            StringBuilder sbSvcName = new StringBuilder(20);
-            StringBuilder sbSvcDesc = new StringBuilder(35);
+            StringBuilder sbSvcName = new StringBuilder(GeneralConstants.MAX_SERVICE_NAME_SIZE);
+            StringBuilder sbSvcDesc = new StringBuilder(GeneralConstants.MAX_SERVICE_DESCRIPTION_SIZE);
             StringBuilder sbSvcType = new StringBuilder(20);
-            StringBuilder sbStatus = new StringBuilder(20);
+            StringBuilder sbStatus = new StringBuilder(GeneralConstants.MAX_SERVICE_STATUS_SIZE);
             int retVal = DnaGetServiceEntry(ServiceType, StartSvcName, out Key, sbSvcName, (ushort)(sbSvcName.Capacity + 1), sbSvcDesc, (ushort)(sbSvcDesc.Capacity + 1), sbSvcType, (ushort)(sbSvcType.Capacity + 1), sbStatus, (ushort)(sbStatus.Capacity + 1));
             if (retVal == 0)
             {
@@ -679,10 +679,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
 
         public static int DnaGetNextServiceEntry(UInt32 Key, out string SvcName, out string SvcDesc, out string SvcType, out string Status)
         {
-            StringBuilder sbSvcName = new StringBuilder(20);
-            StringBuilder sbSvcDesc = new StringBuilder(35);
+            StringBuilder sbSvcName = new StringBuilder(GeneralConstants.MAX_SERVICE_NAME_SIZE);
+            StringBuilder sbSvcDesc = new StringBuilder(GeneralConstants.MAX_SERVICE_DESCRIPTION_SIZE);
             StringBuilder sbSvcType = new StringBuilder(20);
-            StringBuilder sbStatus = new StringBuilder(20);
+            StringBuilder sbStatus = new StringBuilder(GeneralConstants.MAX_SERVICE_STATUS_SIZE);
             int retVal = DnaGetNextServiceEntry(Key, sbSvcName, (ushort)(sbSvcName.Capacity + 1), sbSvcDesc, (ushort)(sbSvcDesc.Capacity + 1), sbSvcType, (ushort)(sbSvcType.Capacity + 1), sbStatus, (ushort)(sbStatus.Capacity + 1));
             if (retVal == 0)
             {
@@ -732,7 +732,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
             }
 
             // call dllwrappper
-            int retVal = DnaGetServiceList(Count, ServiceType, StartServiceName, tnames, 20, tdescriptions, 35, ttypes, 10, tstatuses, 20);
+            int retVal = DnaGetServiceList(Count, ServiceType, StartServiceName, tnames, GeneralConstants.MAX_SERVICE_NAME_SIZE, tdescriptions, GeneralConstants.MAX_SERVICE_DESCRIPTION_SIZE, ttypes, GeneralConstants.MAX_SERVICE_TYPE_SIZE, tstatuses, GeneralConstants.MAX_SERVICE_STATUS_SIZE);
             if (retVal == 0)
             {
                 // succeeded reinterpret untyped pointers to array of type[]
@@ -1072,10 +1072,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
             if ((retVal == 0) && (CurrentRecord > 0))
             {
                 // Descriptions are 25 bytes per record. For example, 40 points give 1,000 bytes.
-                int Len = (int)CurrentRecord * 25;
+                int Len = (int)CurrentRecord * GeneralConstants.MAX_SHORT_DESCRIPTION_SIZE;
                 byte[] PointList = new byte[Len];
                 if ((retVal = DNAGetRTDescriptions(ServiceName, PointList, (UInt32)Len, ref NumberPoint)) == 0)
-                    splitStringRecords(Encoding.Default.GetString(PointList), out DescriptionList, NumberPoint, 25);
+                    splitStringRecords(Encoding.Default.GetString(PointList), out DescriptionList, NumberPoint, GeneralConstants.MAX_SHORT_DESCRIPTION_SIZE);
             }
             return retVal;
         }
@@ -1131,10 +1131,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
             {
                 // Extended descriptions are 225 bytes per record and are not split into
                 // sub-records.
-                int Len = (int)CurrentRecord * 225;
+                int Len = (int)CurrentRecord * GeneralConstants.MAX_EXTENDED_DESCRIPTION_SIZE;
                 byte[] PointList = new byte[Len];
                 if ((retVal = DNAGetRTExtDescriptions(ServiceName, PointList, (UInt32)Len, ref NumberPoint)) == 0)
-                    splitStringRecords(Encoding.Default.GetString(PointList), out ExtDescriptionList, NumberPoint, 225);
+                    splitStringRecords(Encoding.Default.GetString(PointList), out ExtDescriptionList, NumberPoint, GeneralConstants.MAX_EXTENDED_DESCRIPTION_SIZE);
             }
             return retVal;
         }
@@ -1149,10 +1149,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
 
             if ((retVal == 0) && (CurrentRecord > 0))
             {
-                int Len = (int)CurrentRecord * 225;
+                int Len = (int)CurrentRecord * GeneralConstants.MAX_EXTENDED_DESCRIPTION_SIZE;
                 byte[] PointList = new byte[Len];
                 if ((retVal = DNAGetRTExtDescriptionsSorted(ServiceName, PointList, (UInt32)Len, ref NumberPoint)) == 0)
-                    splitStringRecords(Encoding.Default.GetString(PointList), out ExtDescriptionList, NumberPoint, 225);
+                    splitStringRecords(Encoding.Default.GetString(PointList), out ExtDescriptionList, NumberPoint, GeneralConstants.MAX_EXTENDED_DESCRIPTION_SIZE);
             }
             return retVal;
         }

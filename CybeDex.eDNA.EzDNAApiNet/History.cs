@@ -45,7 +45,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// <returns>0 while records remain, END_OF_HISTORY after the last one</returns>
         public static int DnaGetNextHistUTC(uint Key, ref double Value, ref int Time, ref string Status)
         {
-            StringBuilder sbStatus = new StringBuilder(255);
+            StringBuilder sbStatus = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
             int retVal = DnaGetNextHistUTC(Key, out Value, out Time, sbStatus, (ushort)(sbStatus.Capacity + 1));
             Status = (retVal == (int)eDNAHistoryReturnStatus.MORE_RECORDS) ? sbStatus.ToString().TrimEnd('\0').Trim() : "";
             return retVal;

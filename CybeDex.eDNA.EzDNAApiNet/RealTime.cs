@@ -219,11 +219,11 @@ namespace CybeDex.eDNA.EzDNAApiNet
             // the length is one more than the StringBuilder capacity. For example, a capacity of
             // 17 is sent as 18. Resize a buffer only through its constructor so the length passed
             // stays cybedex.
-            StringBuilder strValue = new StringBuilder(17);
+            StringBuilder strValue = new StringBuilder(GeneralConstants.MAX_VALUE_STRING_SIZE);
             StringBuilder strPointTime = new StringBuilder(25 + 15);
-            StringBuilder strStatus = new StringBuilder(255);
-            StringBuilder strDescription = new StringBuilder(25);
-            StringBuilder strUnits = new StringBuilder(9);
+            StringBuilder strStatus = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
+            StringBuilder strDescription = new StringBuilder(GeneralConstants.MAX_SHORT_DESCRIPTION_SIZE);
+            StringBuilder strUnits = new StringBuilder(GeneralConstants.MAX_UNITS_SIZE);
             // The millisecond text is never read. The numeric nMillis out value is what gets added
             // to the timestamp.
             StringBuilder strMillis = new StringBuilder(4 + 1);  // Don't use but pass so it doesn't get lost
@@ -271,11 +271,11 @@ namespace CybeDex.eDNA.EzDNAApiNet
         public static int DNAGetRTAllUTC(string Point, out double Value, out int Time, out string Status, out string Desc, out string Units)
         {
             // Initialise buffers **
-            StringBuilder strStatus = new StringBuilder(255);
+            StringBuilder strStatus = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
             // The description and units buffers use the same sizes as the other single-point
             // readers: 25 and 9, passed as 26 and 10.
-            StringBuilder strDesc = new StringBuilder(25);
-            StringBuilder strUnits = new StringBuilder(9);
+            StringBuilder strDesc = new StringBuilder(GeneralConstants.MAX_SHORT_DESCRIPTION_SIZE);
+            StringBuilder strUnits = new StringBuilder(GeneralConstants.MAX_UNITS_SIZE);
             // This receives the native unsigned seconds value before it is narrowed to int.
             uint nUnixTime = 0;
 
@@ -318,12 +318,12 @@ namespace CybeDex.eDNA.EzDNAApiNet
         public static int DNAGetRTAll(string Point, out double Value, out DateTime Time, out string Status, out string Desc, out string Units)
         {
             // Initialise buffers **
-            StringBuilder strTime = new StringBuilder(40);
+            StringBuilder strTime = new StringBuilder(GeneralConstants.MAX_TIME_STRING_SIZE);
             // The time here comes back as text in a 40-character buffer and is parsed by
             // History.FormatTimeToDateTime, not converted from seconds.
-            StringBuilder strStatus = new StringBuilder(255);
-            StringBuilder strDesc = new StringBuilder(25);
-            StringBuilder strUnits = new StringBuilder(9);
+            StringBuilder strStatus = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
+            StringBuilder strDesc = new StringBuilder(GeneralConstants.MAX_SHORT_DESCRIPTION_SIZE);
+            StringBuilder strUnits = new StringBuilder(GeneralConstants.MAX_UNITS_SIZE);
 
             // Invoke the external routine **
             int nError = DNAGetRTAll(Point, out Value, strTime, (UInt16)(strTime.Capacity + 1), strStatus, (UInt16)(strStatus.Capacity + 1), strDesc, (UInt16)(strDesc.Capacity + 1), strUnits, (UInt16)(strUnits.Capacity + 1));
@@ -377,7 +377,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 // Each point takes 40 + 255 + 25 + 9 = 329 bytes, so 3 points allocate 987 bytes.
                 // This sum must match the offsets added in the loop below and the lengths passed
                 // to DNAGetRTAllList2.
-                int allocatedMemory = PointIDs.Length * (40 + 255 + 25 + 9);
+                int allocatedMemory = PointIDs.Length * (GeneralConstants.MAX_TIME_STRING_SIZE + GeneralConstants.MAX_STATUS_STRING_SIZE + GeneralConstants.MAX_SHORT_DESCRIPTION_SIZE + GeneralConstants.MAX_UNITS_SIZE);
                 // AllocHGlobal memory is not zeroed, and it is released by FreeHGlobal only after
                 // every string has been copied out.
                 IntPtr buffer = Marshal.AllocHGlobal(allocatedMemory);
@@ -397,21 +397,21 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 {
                     // The time slot is 40 bytes, which matches the 40 passed as the time length.
                     strTimes[i] = IntPtr.Add(buffer, offset);
-                    offset += 40; // string length
+                    offset += GeneralConstants.MAX_TIME_STRING_SIZE; // string length
                     strStatusStrings[i] = IntPtr.Add(buffer, offset);
-                    offset += 255; // string length
+                    offset += GeneralConstants.MAX_STATUS_STRING_SIZE; // string length
                     strDescriptions[i] = IntPtr.Add(buffer, offset);
-                    offset += 25; // string length
+                    offset += GeneralConstants.MAX_SHORT_DESCRIPTION_SIZE; // string length
                     strUnits[i] = IntPtr.Add(buffer, offset);
-                    offset += 9; // string length
+                    offset += GeneralConstants.MAX_UNITS_SIZE; // string length
                 }
 
                 // PointIDs.Length is cast to UInt16, so lists longer than 65535 points do not fit
                 // this count.
-                if ((errorReturn = DNAGetRTAllList2((UInt16)PointIDs.Length, PointIDs, Values, strTimes, (UInt16)40,
-                    StatusCodes, strStatusStrings, (UInt16)255,
-                    strDescriptions, (UInt16)25,
-                    strUnits, (UInt16)9)) == 0)
+                if ((errorReturn = DNAGetRTAllList2((UInt16)PointIDs.Length, PointIDs, Values, strTimes, (UInt16)GeneralConstants.MAX_TIME_STRING_SIZE,
+                    StatusCodes, strStatusStrings, (UInt16)GeneralConstants.MAX_STATUS_STRING_SIZE,
+                    strDescriptions, (UInt16)GeneralConstants.MAX_SHORT_DESCRIPTION_SIZE,
+                    strUnits, (UInt16)GeneralConstants.MAX_UNITS_SIZE)) == 0)
                 {
 
                     // String outputs are built only after a zero return, once the native code has
@@ -494,7 +494,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 IntPtr[] strStatusStrings = new IntPtr[PointIDs.Length];
                 // Each point takes 41 + 256 = 297 bytes, so 3 points allocate 891 bytes. Each slot
                 // is one byte larger than the length passed to native code.
-                int allocatedMemory = PointIDs.Length * (40 + 1 + 255 + 1);
+                int allocatedMemory = PointIDs.Length * (GeneralConstants.MAX_TIME_STRING_SIZE + 1 + GeneralConstants.MAX_STATUS_STRING_SIZE + 1);
                 // The block is freed only after all strings are copied out, on every path.
                 IntPtr buffer = Marshal.AllocHGlobal(allocatedMemory);
                 // The offset walks the block as time then status. Point i starts at i * 297.
@@ -509,16 +509,16 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 for (int i = 0; i < PointIDs.Length; i++)
                 {
                     strTimes[i] = IntPtr.Add(buffer, offset);
-                    offset += 40 + 1; // string length + the delimiter
+                    offset += GeneralConstants.MAX_TIME_STRING_SIZE + 1; // string length + the delimiter
                     strStatusStrings[i] = IntPtr.Add(buffer, offset);
-                    offset += (255 + 1); // string length + the delimiter
+                    offset += (GeneralConstants.MAX_STATUS_STRING_SIZE + 1); // string length + the delimiter
                 }
 
                 // This call uses the same native list routine as DNAGetRTAllList, but with null
                 // description and units arrays and zero lengths, so only value, time and status
                 // are requested.
-                if ((errorReturn = DNAGetRTAllList2((UInt16)PointIDs.Length, PointIDs, Values, strTimes, (UInt16)40,
-                    StatusCodes, strStatusStrings, (UInt16)255,
+                if ((errorReturn = DNAGetRTAllList2((UInt16)PointIDs.Length, PointIDs, Values, strTimes, (UInt16)GeneralConstants.MAX_TIME_STRING_SIZE,
+                    StatusCodes, strStatusStrings, (UInt16)GeneralConstants.MAX_STATUS_STRING_SIZE,
                     null, (UInt16)0,
                     null, (UInt16)0)) == 0)
                 {
@@ -584,11 +584,11 @@ namespace CybeDex.eDNA.EzDNAApiNet
             Int32 nPointTime;
 
             // These buffer sizes match DNAGetHSFull. Each is sent with Capacity + 1 as its length.
-            StringBuilder strValue = new StringBuilder(17);
+            StringBuilder strValue = new StringBuilder(GeneralConstants.MAX_VALUE_STRING_SIZE);
             StringBuilder strPointTime = new StringBuilder(25 + 15);
-            StringBuilder strStatus = new StringBuilder(255);
-            StringBuilder strDescription = new StringBuilder(25);
-            StringBuilder strUnits = new StringBuilder(9);
+            StringBuilder strStatus = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
+            StringBuilder strDescription = new StringBuilder(GeneralConstants.MAX_SHORT_DESCRIPTION_SIZE);
+            StringBuilder strUnits = new StringBuilder(GeneralConstants.MAX_UNITS_SIZE);
 
             // Invoke the external routine **
             int nError = DNAGetRTFull(Point, out Value, strValue, (UInt16)(strValue.Capacity + 1), out nPointTime, strPointTime, (UInt16)(strPointTime.Capacity + 1), out StatusCode, strStatus, (UInt16)(strStatus.Capacity + 1), strDescription, (UInt16)(strDescription.Capacity + 1), strUnits, (UInt16)(strUnits.Capacity + 1));
@@ -643,20 +643,20 @@ namespace CybeDex.eDNA.EzDNAApiNet
             // readers.
             StringBuilder timeString = new StringBuilder(25 + 15);
             // Value text gets 17 characters, sent as 18.
-            StringBuilder valueString = new StringBuilder(17);
-            StringBuilder statusString = new StringBuilder(255);
+            StringBuilder valueString = new StringBuilder(GeneralConstants.MAX_VALUE_STRING_SIZE);
+            StringBuilder statusString = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
             // The raw status text gets its own 255-character buffer, separate from the status
             // text.
-            StringBuilder rawStatusString = new StringBuilder(255);
-            StringBuilder description = new StringBuilder(25);
-            StringBuilder units = new StringBuilder(9);
+            StringBuilder rawStatusString = new StringBuilder(GeneralConstants.MAX_RAW_STATUS_STRING_SIZE);
+            StringBuilder description = new StringBuilder(GeneralConstants.MAX_SHORT_DESCRIPTION_SIZE);
+            StringBuilder units = new StringBuilder(GeneralConstants.MAX_UNITS_SIZE);
 
             // The value object is a fixed 16-byte raw buffer. Its length is passed as exactly 16,
             // with no +1, because it is binary data rather than a string.
-            byte[] valueObjectBuf = new byte[16];
+            byte[] valueObjectBuf = new byte[GeneralConstants.UBER_VALUE_SIZE];
 
             // Invoke the external routine **
-            int nError = EzGetRTFull(PointName, out UtcTime, out NanoSeconds, timeString, (UInt16)(timeString.Capacity + 1), out dataType, valueObjectBuf, (UInt16)16, valueString, (UInt16)(valueString.Capacity + 1), out Status, statusString, (UInt16)(statusString.Capacity + 1), out RawStatus, rawStatusString, (UInt16)(rawStatusString.Capacity + 1), description, (UInt16)(description.Capacity + 1), units, (UInt16)(units.Capacity + 1));
+            int nError = EzGetRTFull(PointName, out UtcTime, out NanoSeconds, timeString, (UInt16)(timeString.Capacity + 1), out dataType, valueObjectBuf, (UInt16)GeneralConstants.UBER_VALUE_SIZE, valueString, (UInt16)(valueString.Capacity + 1), out Status, statusString, (UInt16)(statusString.Capacity + 1), out RawStatus, rawStatusString, (UInt16)(rawStatusString.Capacity + 1), description, (UInt16)(description.Capacity + 1), units, (UInt16)(units.Capacity + 1));
 
             // Parse the returned values if OK
             if (nError == 0)
@@ -731,7 +731,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 // Each point takes 40 + 17 + 255 + 255 + 25 + 9 + 16 = 617 bytes, so 2 points
                 // allocate 1234. This sum, the offsets in the loop, and the lengths passed to
                 // EzGetRTFullList must all agree.
-                int allocatedMemory = PointIDs.Length * (40 + 17 + 255 + 255 + 25 + 9 + 16);
+                int allocatedMemory = PointIDs.Length * (GeneralConstants.MAX_TIME_STRING_SIZE + GeneralConstants.MAX_VALUE_STRING_SIZE + GeneralConstants.MAX_STATUS_STRING_SIZE + GeneralConstants.MAX_RAW_STATUS_STRING_SIZE + GeneralConstants.MAX_SHORT_DESCRIPTION_SIZE + GeneralConstants.MAX_UNITS_SIZE + GeneralConstants.UBER_VALUE_SIZE);
                 // Unmanaged and not zeroed. It is freed only after every field has been copied
                 // out.
                 IntPtr buffer = Marshal.AllocHGlobal(allocatedMemory);
@@ -752,33 +752,33 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 for (int i = 0; i < PointIDs.Length; i++)
                 {
                     timeStrings[i] = IntPtr.Add(buffer, offset);
-                    offset += 40; // string length
+                    offset += GeneralConstants.MAX_TIME_STRING_SIZE; // string length
                     valueStrings[i] = IntPtr.Add(buffer, offset);
-                    offset += (17); // string length
+                    offset += (GeneralConstants.MAX_VALUE_STRING_SIZE); // string length
                     statusStrings[i] = IntPtr.Add(buffer, offset);
-                    offset += (255); // string length
+                    offset += (GeneralConstants.MAX_STATUS_STRING_SIZE); // string length
                     rawStatuses[i] = IntPtr.Add(buffer, offset);
-                    offset += (255); // string length
+                    offset += (GeneralConstants.MAX_RAW_STATUS_STRING_SIZE); // string length
                     descriptions[i] = IntPtr.Add(buffer, offset);
-                    offset += 25; // string length
+                    offset += GeneralConstants.MAX_SHORT_DESCRIPTION_SIZE; // string length
                     units[i] = IntPtr.Add(buffer, offset);
-                    offset += 9; // string length
+                    offset += GeneralConstants.MAX_UNITS_SIZE; // string length
                     valueObjects[i] = IntPtr.Add(buffer, offset);
-                    offset += 16;
+                    offset += GeneralConstants.UBER_VALUE_SIZE;
                 }
 
                 // PointIDs.Length is cast to UInt16, so lists longer than 65535 points do not fit
                 // this count.
                 if ((errorReturn = EzGetRTFullList((UInt16)PointIDs.Length, PointIDs,
-                    UtcTimes, NanoSeconds, timeStrings, (UInt16)40, dataTypes, valueObjects, (UInt16)16,
-                    valueStrings, (UInt16)17, Statuses, statusStrings, (UInt16)255,
-                    RawStatuses, rawStatuses, (UInt16)255,
-                    descriptions, (UInt16)25,
-                    units, (UInt16)9)) == 0)
+                    UtcTimes, NanoSeconds, timeStrings, (UInt16)GeneralConstants.MAX_TIME_STRING_SIZE, dataTypes, valueObjects, (UInt16)GeneralConstants.UBER_VALUE_SIZE,
+                    valueStrings, (UInt16)GeneralConstants.MAX_VALUE_STRING_SIZE, Statuses, statusStrings, (UInt16)GeneralConstants.MAX_STATUS_STRING_SIZE,
+                    RawStatuses, rawStatuses, (UInt16)GeneralConstants.MAX_RAW_STATUS_STRING_SIZE,
+                    descriptions, (UInt16)GeneralConstants.MAX_SHORT_DESCRIPTION_SIZE,
+                    units, (UInt16)GeneralConstants.MAX_UNITS_SIZE)) == 0)
                 {
                     // A single 16-byte scratch array is refilled from each point's value-object
                     // slot in turn.
-                    byte[] buf = new byte[16];
+                    byte[] buf = new byte[GeneralConstants.UBER_VALUE_SIZE];
 
                     // String and value outputs are built only after a zero return.
                     UtcTimeStrings = new string[PointIDs.Length];
@@ -802,7 +802,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
                         Units[i] = Marshal.PtrToStringAnsi(units[i]).TrimEnd('\0').Trim();
 
                         // This copies exactly 16 bytes, the slot size laid out above.
-                        Marshal.Copy(valueObjects[i], buf, 0, 16);
+                        Marshal.Copy(valueObjects[i], buf, 0, GeneralConstants.UBER_VALUE_SIZE);
                         // Each point's data type selects how its 16 bytes are read.
                         Values[i] = new UberValueObject(dataTypes[i], buf);
                         // For a multi-state value, the state number also comes from the first two
@@ -1067,7 +1067,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
             // A new 64-byte record is allocated for each call and filled by native code.
             RTR rtr = new RTR();
             // Capacity 255, sent as 256.
-            StringBuilder strStatusString = new StringBuilder(255);
+            StringBuilder strStatusString = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
             // The record is passed by reference as a struct pointer, marshalled in and out.
             int nError = EzSvcGetValue(PointName, rtr, out Value, strStatusString, (UInt16)(strStatusString.Capacity + 1));
             // The record fields are read only on success.
@@ -1111,7 +1111,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
         {
             // A new record is allocated for each call.
             RTR rtr = new RTR();
-            StringBuilder strStatusString = new StringBuilder(255);
+            StringBuilder strStatusString = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
             // Same call as the overload above. This overload also returns the numeric status.
             int nError = EzSvcGetValue(PointName, rtr, out Value, strStatusString, (UInt16)(strStatusString.Capacity + 1));
 

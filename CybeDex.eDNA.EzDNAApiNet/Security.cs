@@ -36,8 +36,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
         public static int DnaGetNextSecurityEventUser(UInt32 Key, out string User, out string Permissions)
         {
             int ret;
-            StringBuilder user = new StringBuilder(65);
-            StringBuilder Perm = new StringBuilder(2);
+            StringBuilder user = new StringBuilder(GeneralConstants.MAX_SECURITY_USER_ID_SIZE);
+            StringBuilder Perm = new StringBuilder(GeneralConstants.MAX_SECURITY_AUTH_LEVEL_SIZE);
 
             // The length passed is Capacity + 1, so the native side is told the room includes a
             // terminating null. With a capacity of 65, the length sent is 66.
@@ -77,21 +77,21 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 IntPtr[] appDescriptions = new IntPtr[AppCount];
                 // There is one unmanaged block of fixed-width slots: 9 bytes per ID and 25 per
                 // description. For AppCount 3 that is 3 * 34 = 102 bytes.
-                int totalLen = AppCount * (9 + 25);
+                int totalLen = AppCount * (GeneralConstants.MAX_SECURITY_APP_ID_SIZE + GeneralConstants.MAX_SECURITY_APP_DESCRIPTION_SIZE);
                 IntPtr pc = System.Runtime.InteropServices.Marshal.AllocHGlobal(totalLen);
                 int offset = 0;
                 for (int i = 0; i < AppCount; i++)
                 {
                     // ID and description slots alternate inside the block. Their pointers go in
                     // two arrays so the native side writes each field at its own width.
-                    appIDs[i] = IntPtr.Add(pc, offset); offset += 9;
-                    appDescriptions[i] = IntPtr.Add(pc, offset); offset += 25;
+                    appIDs[i] = IntPtr.Add(pc, offset); offset += GeneralConstants.MAX_SECURITY_APP_ID_SIZE;
+                    appDescriptions[i] = IntPtr.Add(pc, offset); offset += GeneralConstants.MAX_SECURITY_APP_DESCRIPTION_SIZE;
                 }
 
                 // The slot widths passed here must equal the offsets used above, or the native
                 // writes overrun into the neighbouring slot.
                 retval = DNAGetSecurityApplicationList(Service, StartingApplication, out AppCount, appIDs, 
-                        9, appDescriptions, 25);
+                        GeneralConstants.MAX_SECURITY_APP_ID_SIZE, appDescriptions, GeneralConstants.MAX_SECURITY_APP_DESCRIPTION_SIZE);
                 if (retval == 0)
                 {
                     // Arrays are sized by the count the native call returned, not the count
@@ -137,19 +137,19 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 IntPtr[] userIDs = new IntPtr[UserCount];
                 IntPtr[] authLevels = new IntPtr[UserCount];
                 // 67 bytes per row: for UserCount 10 this allocates 670 bytes.
-                int totalLen = UserCount * (65 + 2);
+                int totalLen = UserCount * (GeneralConstants.MAX_SECURITY_USER_ID_SIZE + GeneralConstants.MAX_SECURITY_AUTH_LEVEL_SIZE);
                 IntPtr pc = System.Runtime.InteropServices.Marshal.AllocHGlobal(totalLen);
                 int offset = 0;
                 for (int i = 0; i < UserCount; i++)
                 {
-                    userIDs[i] = IntPtr.Add(pc, offset); offset += 65;
-                    authLevels[i] = IntPtr.Add(pc, offset); offset += 2;
+                    userIDs[i] = IntPtr.Add(pc, offset); offset += GeneralConstants.MAX_SECURITY_USER_ID_SIZE;
+                    authLevels[i] = IntPtr.Add(pc, offset); offset += GeneralConstants.MAX_SECURITY_AUTH_LEVEL_SIZE;
                 }
 
                 // The passed widths 65 and 2 must stay cybedex with the offsets used to lay out
                 // the block.
                 retval = DNAGetSecurityApplicationUserList(Service, Application, StartingUser, out UserCount, userIDs,
-                        65, authLevels, 2);
+                        GeneralConstants.MAX_SECURITY_USER_ID_SIZE, authLevels, GeneralConstants.MAX_SECURITY_AUTH_LEVEL_SIZE);
                 if (retval == 0)
                 {
                     UserIDs = new string[UserCount];
@@ -189,17 +189,17 @@ namespace CybeDex.eDNA.EzDNAApiNet
             {
                 IntPtr[] eventIDs = new IntPtr[EventCount];
                 IntPtr[] eventDescriptions = new IntPtr[EventCount];
-                int totalLen = EventCount * (9 + 25);
+                int totalLen = EventCount * (GeneralConstants.MAX_SECURITY_EVENT_ID_SIZE + GeneralConstants.MAX_SECURITY_EVENT_DESCRIPTION_SIZE);
                 IntPtr pc = System.Runtime.InteropServices.Marshal.AllocHGlobal(totalLen);
                 int offset = 0;
                 for (int i = 0; i < EventCount; i++)
                 {
-                    eventIDs[i] = IntPtr.Add(pc, offset); offset += 9;
-                    eventDescriptions[i] = IntPtr.Add(pc, offset); offset += 25;
+                    eventIDs[i] = IntPtr.Add(pc, offset); offset += GeneralConstants.MAX_SECURITY_EVENT_ID_SIZE;
+                    eventDescriptions[i] = IntPtr.Add(pc, offset); offset += GeneralConstants.MAX_SECURITY_EVENT_DESCRIPTION_SIZE;
                 }
 
                 retval = DNAGetSecurityApplicationEventList(Service, Application, StartingEvent, out EventCount, 
-                        eventIDs, 9, eventDescriptions, 25);
+                        eventIDs, GeneralConstants.MAX_SECURITY_EVENT_ID_SIZE, eventDescriptions, GeneralConstants.MAX_SECURITY_EVENT_DESCRIPTION_SIZE);
                 if (retval == 0)
                 {
                     EventIDs = new string[EventCount];
@@ -239,17 +239,17 @@ namespace CybeDex.eDNA.EzDNAApiNet
             {
                 IntPtr[] userIDs = new IntPtr[UserCount];
                 IntPtr[] authLevels = new IntPtr[UserCount];
-                int totalLen = UserCount * (65 + 2);
+                int totalLen = UserCount * (GeneralConstants.MAX_SECURITY_USER_ID_SIZE + GeneralConstants.MAX_SECURITY_AUTH_LEVEL_SIZE);
                 IntPtr pc = System.Runtime.InteropServices.Marshal.AllocHGlobal(totalLen);
                 int offset = 0;
                 for (int i = 0; i < UserCount; i++)
                 {
-                    userIDs[i] = IntPtr.Add(pc, offset); offset += 65;
-                    authLevels[i] = IntPtr.Add(pc, offset); offset += 2;
+                    userIDs[i] = IntPtr.Add(pc, offset); offset += GeneralConstants.MAX_SECURITY_USER_ID_SIZE;
+                    authLevels[i] = IntPtr.Add(pc, offset); offset += GeneralConstants.MAX_SECURITY_AUTH_LEVEL_SIZE;
                 }
 
                 retval = DNAGetSecurityEventUserList(Service, Application, Event, StartingUserID, out UserCount, 
-                        userIDs, 65, authLevels, 2);
+                        userIDs, GeneralConstants.MAX_SECURITY_USER_ID_SIZE, authLevels, GeneralConstants.MAX_SECURITY_AUTH_LEVEL_SIZE);
                 if (retval == 0)
                 {
                     UserIDs = new string[UserCount];
@@ -290,17 +290,17 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 IntPtr[] userIDs = new IntPtr[UserCount];
                 IntPtr[] passwords = new IntPtr[UserCount];
                 // 91 bytes per row: for UserCount 4 this allocates 364 bytes.
-                int totalLen = UserCount * (65 + 26);
+                int totalLen = UserCount * (GeneralConstants.MAX_SECURITY_USER_ID_SIZE + GeneralConstants.MAX_SECURITY_PASSWORD_SIZE);
                 IntPtr pc = System.Runtime.InteropServices.Marshal.AllocHGlobal(totalLen);
                 int offset = 0;
                 for (int i = 0; i < UserCount; i++)
                 {
-                    userIDs[i] = IntPtr.Add(pc, offset); offset += 65;
-                    passwords[i] = IntPtr.Add(pc, offset); offset += 26;
+                    userIDs[i] = IntPtr.Add(pc, offset); offset += GeneralConstants.MAX_SECURITY_USER_ID_SIZE;
+                    passwords[i] = IntPtr.Add(pc, offset); offset += GeneralConstants.MAX_SECURITY_PASSWORD_SIZE;
                 }
 
                 retval = DNAGetSecurityAdministratorLoginList(Service, StartingUserID, out UserCount, 
-                        userIDs, 65, passwords, 26);
+                        userIDs, GeneralConstants.MAX_SECURITY_USER_ID_SIZE, passwords, GeneralConstants.MAX_SECURITY_PASSWORD_SIZE);
                 if (retval == 0)
                 {
                     UserIDs = new string[UserCount];
@@ -338,8 +338,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 out string User, out string Password)
         {
             int ret;
-            StringBuilder user = new StringBuilder(65);
-            StringBuilder pwd = new StringBuilder(26);
+            StringBuilder user = new StringBuilder(GeneralConstants.MAX_SECURITY_USER_ID_SIZE);
+            StringBuilder pwd = new StringBuilder(GeneralConstants.MAX_SECURITY_PASSWORD_SIZE);
 
             ret = DNAGetNextSecurityAdministratorLoginList(Key, user, (ushort) (user.Capacity + 1), pwd, (ushort) (pwd.Capacity + 1));
             if (ret == 0)
@@ -367,8 +367,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 out string Application, out string ApplicationDescription)
         {
             int ret;
-            StringBuilder application = new StringBuilder(9);
-            StringBuilder appDescription = new StringBuilder(25);
+            StringBuilder application = new StringBuilder(GeneralConstants.MAX_SECURITY_APP_ID_SIZE);
+            StringBuilder appDescription = new StringBuilder(GeneralConstants.MAX_SECURITY_APP_DESCRIPTION_SIZE);
 
             ret = DNAGetNextSecurityApplication(Key, application, (ushort) (application.Capacity + 1), appDescription, (ushort) (appDescription.Capacity + 1));
             if (ret == 0)
@@ -394,8 +394,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
         public static int DNAGetNextSecurityApplicationUser(UInt32 Key, out string UserID, out string AuthorizationLevel)
         {
             int ret;
-            StringBuilder userID = new StringBuilder(65);
-            StringBuilder authLevel = new StringBuilder(2);
+            StringBuilder userID = new StringBuilder(GeneralConstants.MAX_SECURITY_USER_ID_SIZE);
+            StringBuilder authLevel = new StringBuilder(GeneralConstants.MAX_SECURITY_AUTH_LEVEL_SIZE);
 
             ret = DNAGetNextSecurityApplicationUser(Key, userID, (ushort) (userID.Capacity + 1), authLevel, (ushort) (authLevel.Capacity + 1));
             if (ret == 0)
@@ -420,8 +420,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
         public static int DNAGetNextSecurityEvent(UInt32 Key, out string Event, out string EventDescription)
         {
             int ret;
-            StringBuilder eventID = new StringBuilder(9);
-            StringBuilder eventDescription = new StringBuilder(25);
+            StringBuilder eventID = new StringBuilder(GeneralConstants.MAX_SECURITY_EVENT_ID_SIZE);
+            StringBuilder eventDescription = new StringBuilder(GeneralConstants.MAX_SECURITY_EVENT_DESCRIPTION_SIZE);
 
             ret = DNAGetNextSecurityEvent(Key, eventID, (ushort) (eventID.Capacity + 1), eventDescription, (ushort) (eventDescription.Capacity + 1));
             if (ret == 0)
@@ -497,7 +497,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
             bool done = false;
             // 32 slots of 65 bytes each, giving a 2080-byte page buffer allocated once for the
             // whole loop.
-            int totalLen = 65 * 32;
+            int totalLen = GeneralConstants.MAX_SECURITY_USER_ID_SIZE * 32;
             IntPtr pc = System.Runtime.InteropServices.Marshal.AllocHGlobal(totalLen);
             // Cleared so that slots the first call leaves unwritten read as empty.
             ZeroMemory(pc, totalLen);
@@ -505,12 +505,12 @@ namespace CybeDex.eDNA.EzDNAApiNet
             offset = 0;
             for (int i = 0; i < 32; i++)
             {
-                userIDs[i] = IntPtr.Add(pc, offset); offset += 65;
+                userIDs[i] = IntPtr.Add(pc, offset); offset += GeneralConstants.MAX_SECURITY_USER_ID_SIZE;
             }
 
             while (!done)
             {
-                ret = DNAGetSecurityAdminUserListByIndex(Service, startingID, ref numIDs, userIDs, (ushort) 65);
+                ret = DNAGetSecurityAdminUserListByIndex(Service, startingID, ref numIDs, userIDs, (ushort) GeneralConstants.MAX_SECURITY_USER_ID_SIZE);
                 // A failed call or an empty page ends paging. ret keeps the status that decides
                 // the result.
                 if (ret != 0 || numIDs == 0)
@@ -571,15 +571,15 @@ namespace CybeDex.eDNA.EzDNAApiNet
             if (Count > 0)
             {
                 IntPtr[] userIDs = new IntPtr[Count];
-                int totalLen = Count * 65;
+                int totalLen = Count * GeneralConstants.MAX_SECURITY_USER_ID_SIZE;
                 IntPtr pc = System.Runtime.InteropServices.Marshal.AllocHGlobal(totalLen);
                 int offset = 0;
                 for (int i = 0; i < Count; i++)
                 {
-                    userIDs[i] = IntPtr.Add(pc, offset); offset += 65;
+                    userIDs[i] = IntPtr.Add(pc, offset); offset += GeneralConstants.MAX_SECURITY_USER_ID_SIZE;
                 }
 
-                retval = DNAGetSecurityAdminUserListByIndex(ServiceName, StartingUserID, ref Count, userIDs, (ushort) 65);
+                retval = DNAGetSecurityAdminUserListByIndex(ServiceName, StartingUserID, ref Count, userIDs, (ushort) GeneralConstants.MAX_SECURITY_USER_ID_SIZE);
                 if (retval == 0)
                 {
                     UserIDs = new string[Count];

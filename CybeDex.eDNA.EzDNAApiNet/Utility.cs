@@ -367,11 +367,9 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// <returns></returns>
         public static int DnaGetTimedValue(string Point, out double Value, out string ValueString, out int Time, out string TimeString, out ushort Status, out string StatusString, TimedValueMethod Method)
         {
-            // Buffer sizes match MAX_VALUE_STRING_SIZE, MAX_TIME_STRING_SIZE and
-            // MAX_STATUS_STRING_SIZE in GeneralConstants.
-            var sbValue = new StringBuilder(17);
-            var sbTime = new StringBuilder(40);
-            var sbStatus = new StringBuilder(255);
+            var sbValue = new StringBuilder(GeneralConstants.MAX_VALUE_STRING_SIZE);
+            var sbTime = new StringBuilder(GeneralConstants.MAX_TIME_STRING_SIZE);
+            var sbStatus = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
             var retVal = DnaGetTimedValue(Point, out Value, sbValue, (ushort)(sbValue.Capacity + 1), out Time, sbTime, (ushort)(sbTime.Capacity + 1), out Status, sbStatus, (ushort)(sbStatus.Capacity + 1), (ushort)Method);
             // Strings are returned only when the call returns 0; otherwise they are empty, while
             // Value, Time and Status hold whatever the native call wrote.
